@@ -1,0 +1,35 @@
+using MikeRecorder.CommonClasses.FreeMode.Dialog;
+using WsCommands;
+
+namespace DictationApp.Activation.ViewModels
+{
+    public class TrialWindowViewModel : ModelWithWindowTitle
+    {
+        public TrialWindowViewModel(ProtectionData pd)
+        {
+            int daysLeft = pd.m_DaysLeft;
+
+            if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PROTECTION_TYPE_FREE_MODE_TIMER)
+                Message = string.Format("Программа работает в пробном режиме. Осталось {0} дней.", pd.m_DaysLeft);
+            else if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PROTECTION_TYPE_TIME_LIMITATION)
+                Message = string.Format("Программа работает в режиме ограничения времени использования. Осталось {0} дней.", pd.m_DaysLeft);
+            else
+            {
+                Message = string.Format("Лицензия не обнаружена");
+                daysLeft = 0;
+            }
+
+            if (daysLeft <= 0)
+            {
+                IsProceedTrialEnabled = false;
+                return;
+            }
+
+            IsProceedTrialEnabled = true;
+        }
+
+        public string Message { get; private set; }
+
+        public bool IsProceedTrialEnabled { get; private set; }
+    }
+}

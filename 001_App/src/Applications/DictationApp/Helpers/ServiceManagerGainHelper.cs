@@ -1,0 +1,144 @@
+using System;
+using System.Windows;
+using System.Windows.Threading;
+using Obtano.Service;
+using MikeRecorder;
+using NAudio.Wave;
+using log4net;
+
+namespace DictationApp.Helpers
+{
+    /// <summary>
+    /// Свойство Gain в ServiceManager передаётся как значение в dictate.dll. 
+    /// Изменяя свойства ServiceManager, вы изменяете свойства микрофона в dictate.
+    /// Обратный эффект так же оказывает влияние - при изменении свойств микрофона 
+    /// так же изменяются свойства ServiceManager.
+    /// </summary>
+    internal sealed class ServiceManagerGainHelper
+    {
+        private static readonly ILog Logger = LogManager.GetLogger(typeof (ServiceManagerGainHelper));
+
+        private Mike _mike;
+        private int _selectedDeviceId = -1;
+        private bool _gainChangesByTimer;
+        private bool _gainChangesByUser;
+
+        public ServiceManagerGainHelper()
+        {
+            App application = AppHelper.GetApplication();
+            application.ControllerCreated += delegate
+                                                 {
+                                                     ServiceManager.Instance.IsVisibleChanged += GainManager_IsVisibleChanged;
+                                                     ServiceManager.Instance.GainChanged += GainManager_GainChanged;
+                                                 };
+            application.ControllerDestroying += delegate
+                                                     {
+                                                         ServiceManager.Instance.IsVisibleChanged -=
+                                                             GainManager_IsVisibleChanged;
+                                                         ServiceManager.Instance.GainChanged -= GainManager_GainChanged;
+                                                         StopMike();
+                                                     };
+        }
+
+        private void StartMike()
+        {
+            GetDevice();
+            StopMike();
+            if (_selectedDeviceId < 0) return;
+
+            try
+            {
+                _gainChangesByTimer = false;
+                _gainChangesByUser = false;
+                var mikeFactory = new MikeFactory();
+                _mike = mikeFactory.CreateWaveInEvent(_selectedDeviceId);
+                _mike.DataAvailable += Mike_DataAvailable;
+
+                _mike.RecordingStopped += delegate { };
+                _mike.MicrophonelevelChanged += delegate { };
+
+                UpdateServiceManagerGain();
+            }
+            catch (Exception exception)
+            {
+                Logger.Debug(exception);
+                StopMike();
+                GetDispatcher().BeginInvoke(new Action(() =>
+                {
+                    StopMike();
+                    GetDevice();
+                    StartMike();
+                }));
+            }
+        }
+
+        private void StopMike()
+        {
+            try
+            {
+                if (_mike != null)
+                    _mike.DataAvailable -= Mike_DataAvailable;
+            }
+            finally
+            {
+                _mike = null;
+            }
+        }
+
+        private void GetDevice()
+        {
+            if (!AppHelper.IsControllerCreated) return;
+
+            var enumerator = WaveInEnumerator.Instance;
+            _selectedDeviceId = enumerator.GetNumberByGuid(AppHelper.GetApplication().DictAppSettings.SelectedDevice);
+            if (_selectedDeviceId < 0) ServiceManager.Instance.Gain = 0;
+        }
+
+        private void UpdateServiceManagerGain()
+        {
+            if (_mike == null || !AppHelper.IsControllerCreated) return;
+            ServiceManager.Instance.Gain = _mike.Gain;
+        }
+
+        private static Dispatcher GetDispatcher()
+        {
+            return Application.Current == null ? Dispatcher.CurrentDispatcher : Application.Current.Dispatcher;
+        }
+
+        #region Events
+
+        private void GainManager_IsVisibleChanged(object sender, IsVisibleChangedEventArgs e)
+        {
+            if (e.NewValue) StartMike();
+            else StopMike();
+        }
+
+        private void GainManager_GainChanged(object sender, ServicePropertyChangedEventArgs<double> e)
+        {
+            if (_gainChangesByTimer) return;
+            _gainChangesByUser = true;
+            int newValue = Convert.ToInt32(e.NewValue);
+            if (_mike != null && newValue != _mike.Gain)
+            {
+                _mike.Gain = Convert.ToInt32(e.NewValue);
+            } 
+            _gainChangesByUser = false;
+        }
+
+        private void Mike_DataAvailable(object sender, WaveInEventArgs e)
+        {
+            GetDispatcher().BeginInvoke(new Action(() =>
+            {
+                if (_mike == null || !AppHelper.IsControllerCreated) return;
+                var currentGain = ServiceManager.Instance.Gain;
+                if (currentGain == _mike.Gain) return;
+                if (_gainChangesByUser) return;
+                _gainChangesByTimer = true;
+                ServiceManager.Instance.Gain = _mike.Gain;
+                _gainChangesByTimer = false;
+            }));
+        }
+
+        #endregion
+    }
+}

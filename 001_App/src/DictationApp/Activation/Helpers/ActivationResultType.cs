@@ -1,0 +1,11 @@
+namespace DictationApp.Activation.Helpers
+{
+    public enum ActivationResultType
+    {
+        None,
+        Success,
+        Fail,
+        NoConnection,
+        Canceled
+    }
+}

@@ -1,0 +1,9 @@
+namespace DictationApp.Options.ViewModels
+{
+    internal enum CommandChangeAction
+    {
+        None,
+        Added,
+        Removed
+    }
+}

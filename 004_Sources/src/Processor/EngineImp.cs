@@ -1,0 +1,545 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+using UserCommands;
+using WinApiHelper;
+
+namespace Processor
+{
+	internal sealed class EngineImp : Processor.Engine, Processor.ReplaceCommandsController
+	{
+		private readonly Parser parser;
+		private EngineState mode;
+		private commandStatusDelegate commandStatusChanged;
+		private streamStartedStoppedChangedDelegate streamStartedStoppedChanged;
+		private System.EventHandler<bool> engineStateChanged;
+		private EngineStack stack = new EngineStack();
+		private readonly TextTypeWriter textTypeWriter = new TextTypeWriter();
+		private bool dontPutIntoPhrases = false;
+		private IntPtr currentWindowHandle = default(IntPtr);
+		private int currentStreamId = 0;
+		private Queue<CommandEntry> commandsForStep2;
+		private bool undoDone = false;
+		private readonly bool isSpelling = false;
+		private bool isFirstSpellingResult = false;
+		private readonly Regex rxEndingToken = new Regex("\\W*([.,;:!@#$%^&()/]|(\\w+))\\s*$", RegexOptions.Compiled);
+		private readonly Regex rxNoSpaceBeforeToken = new Regex("[.,;:?!¶\"»)-]", RegexOptions.Compiled);
+		private readonly Regex rxNotEndSentence = new Regex("[^!?.]", RegexOptions.Compiled);
+
+		public event Processor.commandStatusDelegate CommandStatusChanged
+		{
+			add
+			{
+				Processor.commandStatusDelegate commandStatusDelegate = this.commandStatusChanged;
+				Processor.commandStatusDelegate commandStatusDelegate2;
+				do
+				{
+					commandStatusDelegate2 = commandStatusDelegate;
+					Processor.commandStatusDelegate value2 = (Processor.commandStatusDelegate)System.Delegate.Combine(commandStatusDelegate2, value);
+					commandStatusDelegate = System.Threading.Interlocked.CompareExchange<Processor.commandStatusDelegate>(ref this.commandStatusChanged, value2, commandStatusDelegate2);
+				}
+				while (commandStatusDelegate != commandStatusDelegate2);
+			}
+			remove
+			{
+				Processor.commandStatusDelegate commandStatusDelegate = this.commandStatusChanged;
+				Processor.commandStatusDelegate commandStatusDelegate2;
+				do
+				{
+					commandStatusDelegate2 = commandStatusDelegate;
+					Processor.commandStatusDelegate value2 = (Processor.commandStatusDelegate)System.Delegate.Remove(commandStatusDelegate2, value);
+					commandStatusDelegate = System.Threading.Interlocked.CompareExchange<Processor.commandStatusDelegate>(ref this.commandStatusChanged, value2, commandStatusDelegate2);
+				}
+				while (commandStatusDelegate != commandStatusDelegate2);
+			}
+		}
+
+		public event Processor.streamStartedStoppedChangedDelegate StreamStartedStoppedChanged
+		{
+			add
+			{
+				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate = this.streamStartedStoppedChanged;
+				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate2;
+				do
+				{
+					streamStartedStoppedChangedDelegate2 = streamStartedStoppedChangedDelegate;
+					Processor.streamStartedStoppedChangedDelegate value2 = (Processor.streamStartedStoppedChangedDelegate)System.Delegate.Combine(streamStartedStoppedChangedDelegate2, value);
+					streamStartedStoppedChangedDelegate = System.Threading.Interlocked.CompareExchange<Processor.streamStartedStoppedChangedDelegate>(ref this.streamStartedStoppedChanged, value2, streamStartedStoppedChangedDelegate2);
+				}
+				while (streamStartedStoppedChangedDelegate != streamStartedStoppedChangedDelegate2);
+			}
+			remove
+			{
+				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate = this.streamStartedStoppedChanged;
+				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate2;
+				do
+				{
+					streamStartedStoppedChangedDelegate2 = streamStartedStoppedChangedDelegate;
+					Processor.streamStartedStoppedChangedDelegate value2 = (Processor.streamStartedStoppedChangedDelegate)System.Delegate.Remove(streamStartedStoppedChangedDelegate2, value);
+					streamStartedStoppedChangedDelegate = System.Threading.Interlocked.CompareExchange<Processor.streamStartedStoppedChangedDelegate>(ref this.streamStartedStoppedChanged, value2, streamStartedStoppedChangedDelegate2);
+				}
+				while (streamStartedStoppedChangedDelegate != streamStartedStoppedChangedDelegate2);
+			}
+		}
+
+		public event System.EventHandler<bool> EngineStateChanged
+		{
+			add
+			{
+				System.EventHandler<bool> eventHandler = this.engineStateChanged;
+				System.EventHandler<bool> eventHandler2;
+				do
+				{
+					eventHandler2 = eventHandler;
+					System.EventHandler<bool> value2 = (System.EventHandler<bool>)System.Delegate.Combine(eventHandler2, value);
+					eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler<bool>>(ref this.engineStateChanged, value2, eventHandler2);
+				}
+				while (eventHandler != eventHandler2);
+			}
+			remove
+			{
+				System.EventHandler<bool> eventHandler = this.engineStateChanged;
+				System.EventHandler<bool> eventHandler2;
+				do
+				{
+					eventHandler2 = eventHandler;
+					System.EventHandler<bool> value2 = (System.EventHandler<bool>)System.Delegate.Remove(eventHandler2, value);
+					eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler<bool>>(ref this.engineStateChanged, value2, eventHandler2);
+				}
+				while (eventHandler != eventHandler2);
+			}
+		}
+
+		public EngineImp(Parser parser)
+		{
+			this.parser = parser;
+			this.Reset();
+			this.mode = EngineState.OFF;
+		}
+
+		public void Start()
+		{
+			this.textTypeWriter.Start();
+		}
+
+		public void Stop()
+		{
+			this.textTypeWriter.Stop();
+		}
+
+		public void TurnOn(IntPtr currentWindowHandle)
+		{
+			this.currentWindowHandle = currentWindowHandle;
+			this.Mode = EngineState.ON;
+		}
+
+		public void TurnOff()
+		{
+			this.Mode = EngineState.OFF;
+		}
+
+		public EngineState Mode
+		{
+			get
+			{
+				return this.mode;
+			}
+			private set
+			{
+				EngineState engineState = this.mode;
+				if (this.mode != value)
+				{
+					this.mode = value;
+					log.DebugFormat("EngineState set to '{0}'", value.ToString());
+					switch (this.mode)
+					{
+					case EngineState.WAITING_FOR_READY:
+						break;
+					case EngineState.ON:
+						this.Reset();
+						this.SendStartForCurrentStream();
+						return;
+					case EngineState.OFF:
+						if (engineState == EngineState.ON)
+						{
+							this.textTypeWriter.CancelPrint();
+							this.SendStopForCurrentStream();
+							this.Reset();
+						}
+						break;
+					default:
+						throw new System.ApplicationException("Wrong EngineState's value: " + this.mode.ToString());
+					}
+				}
+			}
+		}
+	
+		public bool UsePunctuator { get; set; }
+
+		public void ProcessText(WsCommands.MessageText msg)
+		{
+			if (this.UsePunctuator)
+			{
+				StringBuilder stringBuilder = new StringBuilder();
+				foreach (WsCommands.AsrSdkWord asrSdkWord in msg.words)
+				{
+					if (stringBuilder.Length != 0)
+					{
+						stringBuilder.Append(" ");
+					}
+					stringBuilder.Append(asrSdkWord.Text);
+					switch (asrSdkWord.EndSentence)
+					{
+					case WsCommands.AsrSdkWord.TypeOfStops.COLON:
+						stringBuilder.Append(":");
+						break;
+					case WsCommands.AsrSdkWord.TypeOfStops.COMMA:
+						stringBuilder.Append(",");
+						break;
+					case WsCommands.AsrSdkWord.TypeOfStops.DASH:
+						stringBuilder.Append(" — ");
+						break;
+					case WsCommands.AsrSdkWord.TypeOfStops.DOT:
+						stringBuilder.Append(".");
+						break;
+					case WsCommands.AsrSdkWord.TypeOfStops.EXCLAMATION:
+						stringBuilder.Append("!");
+						break;
+					case WsCommands.AsrSdkWord.TypeOfStops.QUESTION:
+						stringBuilder.Append("?");
+						break;
+					case WsCommands.AsrSdkWord.TypeOfStops.SEMICOLON:
+						stringBuilder.Append(";");
+						break;
+					}
+				}
+				this.ProcessText(msg.streamId, stringBuilder.ToString(), msg.isFinal);
+				return;
+			}
+			this.ProcessText(msg.streamId, msg.text, msg.isFinal);
+		}
+
+		private void ProcessText(int streamId, string text, bool isFinal)
+		{
+			if (this.Mode != EngineState.ON)
+			{
+				log.Debug("Engine is not ON. Text ignored.");
+				return;
+			}
+			if (streamId == this.currentStreamId)
+			{
+				log.DebugFormat("Actual text: '{0}' isFinal: '{1}'", EngineStack.TrimLargeString(text), isFinal);
+				if (!isFinal)
+				{
+					this.engineStateChanged(this, true);
+				}
+				this.dontPutIntoPhrases = true;
+				log.DebugFormat("PHASE 1: {0}", this.stack.ToString());
+				this.stack.allText = this.stack.fixedText;
+				this.ProcessTextStep1(text);
+				log.DebugFormat("PHASE 2: {0}", this.stack.ToString());
+				if (isFinal)
+				{
+					bool flag = this.isSpelling;
+					if (this.mode == EngineState.ON)
+					{
+						this.dontPutIntoPhrases = false;
+					}
+					this.engineStateChanged(this, false);
+					string oldText = this.stack.allText;
+					this.undoDone = false;
+					this.UpdateText(this.stack.prevText, this.stack.allText, true);
+					if (this.undoDone)
+					{
+						log.DebugFormat("PHASE 3F:UNDO: {0}", this.stack.ToString());
+						this.UpdateText(oldText, this.stack.allText, false);
+					}
+					this.stack.fixedText = this.stack.allText;
+					if (flag)
+					{
+						this.isFirstSpellingResult = false;
+					}
+					log.DebugFormat("PHASE 3F: {0}", this.stack.ToString());
+					this.commandsForStep2 = new Queue<CommandEntry>();
+				}
+				else
+				{
+					this.UpdateText(this.stack.prevText, this.stack.allText, false);
+					this.commandsForStep2 = new Queue<CommandEntry>();
+					log.DebugFormat("PHASE 3NF: {0}", this.stack.ToString());
+				}
+				this.stack.prevText = this.stack.allText;
+				log.DebugFormat("PHASE 4: {0}", this.stack.ToString());
+			}
+			else
+			{
+				log.DebugFormat("Obsolete text: '{0}' isFinal: '{1}'", EngineStack.TrimLargeString(text), isFinal);
+			}
+			log.Debug("Process text done");
+		}
+
+		public void PutMessageStream(int streamId, bool isStart)
+		{
+			log.DebugFormat("Arrived isStart = '{0}' streamId = '{1}', currentStreamId = '{2}'", isStart, streamId, this.currentStreamId);
+			if (isStart)
+			{
+				if (this.currentStreamId != streamId)
+				{
+					this.currentStreamId = streamId;
+					this.Reset();
+					return;
+				}
+			}
+			else if (this.currentStreamId != streamId)
+			{
+				log.DebugFormat("Arrived stopped with wrong streamId", new object[0]);
+			}
+		}
+	
+		public void SendStartForCurrentStream()
+		{
+			this.streamStartedStoppedChanged(true, ++this.currentStreamId, this.isSpelling);
+		}
+
+		public void SendStopForCurrentStream()
+		{
+			this.streamStartedStoppedChanged(false, this.currentStreamId, this.isSpelling);
+		}
+	
+		public void SetWaiting()
+		{
+			this.Mode = EngineState.WAITING_FOR_READY;
+		}
+
+		private void ProcessTextStep1(string text)
+		{
+			List<CommandEntry> list = this.parser.Process(text);
+			bool flag = false;
+			foreach (CommandEntry commandEntry in list)
+			{
+				if (commandEntry.command == null)
+				{
+					if (this.Mode == EngineState.ON)
+					{
+						this.AddText(text.Substring(commandEntry.index, commandEntry.length));
+					}
+				}
+				else
+				{
+					bool flag2 = false;
+					foreach (ScriptItem scriptItem in commandEntry.command.Script)
+					{
+						flag2 |= this.ProcessCommandStep1(text, scriptItem, commandEntry);
+					}
+					if (flag2)
+					{
+						commandEntry.step2index = this.stack.allText.Length;
+						commandEntry.step2text = text;
+						this.commandsForStep2.Enqueue(commandEntry);
+						log.DebugFormat("Command sent to step2: '{0}'", commandEntry.ToString());
+					}
+					if (commandEntry.command.Final)
+					{
+						flag = true;
+						break;
+					}
+				}
+			}
+			log.DebugFormat("All text after step1: '{0}' finalFound = '{1}'", EngineStack.TrimLargeString(this.stack.allText), flag);
+		}
+
+		private void AddText(string text)
+		{
+			text = text.Trim();
+			if (!(text == string.Empty))
+			{
+				if (!this.isSpelling || this.isFirstSpellingResult)
+				{
+					if (this.stack.allText.Length > 0 && 
+						!this.stack.allText.EndsWith(" ") && 
+						!this.stack.allText.EndsWith("¶") && 
+						!this.stack.allText.EndsWith("(") && 
+						!this.stack.allText.EndsWith("«") && 
+						!this.stack.allText.EndsWith("-") && 
+						!this.rxNoSpaceBeforeToken.Match(text.Substring(0, 1)).Success)
+					{
+						this.stack.allText += " ";
+					}
+					if (this.stack.allText.Length == 0)
+					{
+						text = StringUtils.MakeCapital(text);
+					}
+					else if (this.ShouldMakeCapital(this.stack.allText))
+					{
+						text = StringUtils.MakeCapital(text);
+					}
+				}
+				this.stack.allText += text;
+				log.DebugFormat("Added '{0}'", EngineStack.TrimLargeString(text));
+			}
+		}
+
+		private bool ShouldMakeCapital(string allText)
+		{
+			for (int i = allText.Length - 1; i >= 0; i--)
+			{
+				string text = allText.Substring(i, 1);
+				if (!text.Equals(" ") && !text.Equals("¶"))
+				{
+					return !this.rxNotEndSentence.Match(allText.Substring(i, 1)).Success;
+				}
+			}
+			return false;
+		}
+
+		private bool ProcessCommandStep1(string text, ScriptItem item, CommandEntry ce)
+		{
+			switch (item.Type)
+			{
+			case CommandType.TEXT:
+				this.AddText(item.Code);
+				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+				break;
+			case CommandType.FUNC:
+				this.RunFunc(text, item, ce);
+				break;
+			default:
+				return true;
+			}
+			return false;
+		}
+
+		private void RunFunc(string text, ScriptItem item, CommandEntry ce)
+		{
+			string code = item.Code;
+			string text2 = code;
+			string text3 = text2;
+			if (text3 != null)
+			{
+				if (text3 == "Undo")
+				{
+					this.Undo(text, item, ce);
+					return;
+				}
+			}
+			log.WarnFormat("Unsupported method: '{0}'", code);
+			this.commandStatusChanged(ce.command.Name, CommandStatus.FAIL);
+		}
+
+		private void Undo(string text, ScriptItem item, CommandEntry ce)
+		{
+			this.stack.allText = this.RemoveLastToken(this.stack.allText, ce);
+			if (this.stack.phrases.Count > 0)
+			{
+				string arg = this.stack.phrases.Pop();
+				log.DebugFormat("Undo erased '{0}', allText='{1}'", EngineStack.TrimLargeString(arg), EngineStack.TrimLargeString(this.stack.allText));
+			}
+		}
+	
+		private void UndoPhrase(CommandEntry ce)
+		{
+			if (this.stack.phrases.Count > 0)
+			{
+				string arg = this.stack.phrases.Pop();
+				log.DebugFormat("UndoPhrase erased '{0}'", EngineStack.TrimLargeString(arg));
+				this.stack.allText = ((this.stack.phrases.Count > 0) ? this.stack.phrases.Peek() : string.Empty);
+				log.DebugFormat("UndoPhrase returned '{0}'", EngineStack.TrimLargeString(this.stack.allText));
+				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+				this.undoDone = true;
+			}
+			else
+			{
+				log.DebugFormat("UndoPhrase returning failed", new object[0]);
+				this.commandStatusChanged(ce.command.Name, CommandStatus.FAIL);
+			}
+			this.dontPutIntoPhrases = true;
+		}
+
+		private void UndoCurrent(CommandEntry ce)
+		{
+			log.DebugFormat("UndoCurrent erased '{0}'", EngineStack.TrimLargeString(this.stack.allText));
+			this.stack.allText = ((this.stack.phrases.Count > 0) ? this.stack.phrases.Peek() : "");
+			log.DebugFormat("UndoCurrent returned '{0}'", EngineStack.TrimLargeString(this.stack.allText));
+			this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+			this.undoDone = true;
+			this.dontPutIntoPhrases = true;
+		}
+
+		private string RemoveLastToken(string text, CommandEntry ce)
+		{
+			Match match = this.rxEndingToken.Match(text);
+			if (match.Success)
+			{
+				int index = match.Index;
+				text = text.Substring(0, index);
+				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+			}
+			else
+			{
+				this.commandStatusChanged(ce.command.Name, CommandStatus.FAIL);
+			}
+			return text;
+		}
+
+		private void Reset()
+		{
+			this.stack.Reset();
+			this.commandsForStep2 = new Queue<CommandEntry>();
+			log.Debug("Engine state RESET");
+		}
+		
+		private void UpdateText(string oldText, string newText, bool useHook)
+		{
+			log.DebugFormat("UpdateText: oldText='{0}' newText='{1}' useHook='{2}'", EngineStack.TrimLargeString(oldText), EngineStack.TrimLargeString(newText), useHook);
+			int i = 0;
+			foreach (char c in newText)
+			{
+				if (i >= oldText.Length || oldText[i] != c)
+				{
+					break;
+				}
+				i++;
+			}
+			log.DebugFormat("UpdateText: index='{0}'", i);
+			if (useHook && this.commandsForStep2.Count > 0)
+			{
+				int step2index = this.commandsForStep2.Peek().step2index;
+				if (step2index < i)
+				{
+					i = step2index;
+					log.DebugFormat("UpdateText: HOOK: index='{0}'", i);
+				}
+			}
+			int count = oldText.Length - i;
+			this.textTypeWriter.PushText(count, newText.Substring(i), useHook ? i : -1, this.currentWindowHandle, this.commandsForStep2);
+		}
+
+		public List<ReplaceCommand> GetReplaceCommands()
+		{
+			return this.parser.GetReplaceCommands();
+		}
+
+		public bool AddReplaceCommands(ReplaceCommand cmd)
+		{
+			return this.parser.AddReplaceCommands(cmd);
+		}
+
+		public bool RemoveReplaceCommands(ReplaceCommand cmd2del)
+		{
+			return this.parser.RemoveReplaceCommands(cmd2del);
+		}
+
+		public bool ChangeReplaceCommand(ReplaceCommand oldCmd, ReplaceCommand newCmd)
+		{
+			return this.parser.ChangeReplaceCommand(oldCmd, newCmd);
+		}
+
+		public ReplaceCommand UpdateSystemCommandText(ReplaceCommand cmd2update, string newText)
+		{
+			return this.parser.UpdateSystemCommandText(cmd2update, newText);
+		}
+
+		private static log4net.ILog log = log4net.LogManager.GetLogger(typeof(EngineImp));
+	}
+}

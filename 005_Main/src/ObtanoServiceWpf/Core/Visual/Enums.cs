@@ -1,0 +1,8 @@
+namespace Obtano.Service
+{
+    public enum ThemeColor
+    {
+        White,
+        Yellow
+    }
+}

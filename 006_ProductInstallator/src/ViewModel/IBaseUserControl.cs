@@ -1,0 +1,11 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ProductInstallator.UcWnd
+{
+    public interface IBaseUserControl
+    {
+        void SetDataContext(ProductInstallator.ViewModel.InstallationViewModel _vm);
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace ProductInstallator.WorkFlow
+{
+    public enum LanguageEnum
+    {
+        English,
+        Russian,
+        Spanish
+    }
+}

@@ -1,0 +1,11 @@
+namespace AsrServer
+{
+    public interface AsrEnginePool
+    {
+        MyAsrEngine GetFreeEngine(AsrSession session, out string userMessge);
+        void ReleaseEngine(AsrSession session, MyAsrEngine providedEngine);
+        void NotifyShutdown(string userMsg);
+        bool SendingMode{ set;}
+        void Shutdown();
+    }
+}

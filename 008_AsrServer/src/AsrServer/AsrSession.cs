@@ -1,0 +1,12 @@
+namespace AsrServer
+{
+    public interface AsrSession
+    {
+        void SendText(string text);
+        string GetRemoteEndpointId();
+        string GetDesktopId();
+        string GetClientAppName();
+        void SendFiles(SoundTextPairMsg msg);
+        void SendAndClose(string msg);
+    }
+}

@@ -1,0 +1,35 @@
+using System.Linq;
+using log4net;
+using log4net.Appender;
+
+namespace DictationUtils
+{
+    using System.IO;
+
+    /// <summary>
+    /// Класс который позволяет вычислить путь к папке для файлов создаваемых relative к месту логов
+    /// </summary>
+    public sealed class LogPathResolver
+    {
+        private LogPathResolver()
+        {
+        }
+
+        /// <summary>
+        /// Возвращает путь к папке с логами
+        /// </summary>
+        public static string GetRollerAppenderPath()
+        {
+            RollingFileAppender fileAppenders = (RollingFileAppender)LogManager.GetRepository()
+                .GetAppenders()
+                .FirstOrDefault(appender => appender is RollingFileAppender);
+
+            if (fileAppenders != null)
+            {
+                return Path.GetDirectoryName(fileAppenders.File);
+            }
+
+            return string.Empty;
+        }
+    }
+}

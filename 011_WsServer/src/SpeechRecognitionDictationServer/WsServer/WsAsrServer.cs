@@ -1,0 +1,12 @@
+using SuperWebSocket;
+
+namespace WsServer
+{
+    class WsAsrServer : WebSocketServer<AsrSessionImpl>
+    {
+        public WsAsrServer()
+        {
+           
+        }
+    }
+}
