@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using VocoResources;
+using VocoProjectResources;
 
 namespace AsrThemeStudyUi
 {

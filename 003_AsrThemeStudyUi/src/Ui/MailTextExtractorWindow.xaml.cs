@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Threading;
 using System.Threading.Tasks;
-using VocoResources;
+using VocoProjectResources;
 
 namespace AsrThemeStudyUi
 {

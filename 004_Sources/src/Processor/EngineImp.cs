@@ -191,25 +191,25 @@ namespace Processor
 					stringBuilder.Append(asrSdkWord.Text);
 					switch (asrSdkWord.EndSentence)
 					{
-					case WsCommands.AsrSdkWord.TypeOfStops.COLON:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_COLON:
 						stringBuilder.Append(":");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.COMMA:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_COMMA:
 						stringBuilder.Append(",");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.DASH:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_DASH:
 						stringBuilder.Append(" — ");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.DOT:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_DOT:
 						stringBuilder.Append(".");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.EXCLAMATION:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_EXCLAMATION_POINT:
 						stringBuilder.Append("!");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.QUESTION:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_QUESTION_MARK:
 						stringBuilder.Append("?");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.SEMICOLON:
+					case WsCommands.AsrSdkWord.TypeOfStops.STOP_SEMICOLON:
 						stringBuilder.Append(";");
 						break;
 					}
@@ -397,11 +397,11 @@ namespace Processor
 		{
 			switch (item.Type)
 			{
-			case CommandType.TEXT:
+			case CommandType.text:
 				this.AddText(item.Code);
 				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
 				break;
-			case CommandType.FUNC:
+			case CommandType.func:
 				this.RunFunc(text, item, ce);
 				break;
 			default:

@@ -289,7 +289,7 @@ namespace DictationApp
 			if (reporter.IsReportedFound)
 			{
 				bool autoReportMode = dictAppSettings.AutoReportMode;
-				if (!reporter.Process(out autoReportMode))
+				if (!reporter.Process(ref autoReportMode))
 					BugReporter.reportToUser(VocoProjectResources.Resources.CannotSendBugreport);
 
 				if (!reporter.MsgReceived || reporter.MsgType == ReportMsgType.LPU || reporter.MsgType == ReportMsgType.Client)

@@ -39,8 +39,8 @@ namespace AsrThemeStudyUi.ViewModels
                 Uri uriSource;
                 switch (ResourceHelper.ProductName)
                 {
-                    case ProductNames.Caesar:
-                    case ProductNames.CaesarSdk:
+                    case ProductNames.Ceasar:
+                    case ProductNames.CeasarSdk:
                         uriSource = new Uri("pack://application:,,,/AsrThemeStudyUI;component/Ceasar.ico", UriKind.Absolute);
                         break;
 

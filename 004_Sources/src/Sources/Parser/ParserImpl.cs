@@ -81,7 +81,7 @@ namespace Processor
 
                 foreach (ScriptItem item in updated.Script)
                 {
-                    if (item.Type == CommandType.TYPE)
+                    if (item.Type == CommandType.text)
                     {
                         item.Code = text;
                     }
@@ -296,7 +296,7 @@ namespace Processor
 
                 foreach (ScriptItem item in updated.Script)
                 {
-                    if (item.Type == CommandType.TYPE)
+                    if (item.Type == CommandType.text)
                     {
                         item.Code = newText;
                     }

@@ -33,7 +33,7 @@ namespace Processor
             ret.Patterns.Add(pattern);
             var item = new ScriptItem();
             item.Code = text;
-            item.Type = CommandType.TYPE;
+            item.Type = CommandType.text;
             ret.Script = new List<ScriptItem>();
             ret.Script.Add(item);
             return ret;

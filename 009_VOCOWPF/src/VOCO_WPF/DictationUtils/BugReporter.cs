@@ -176,8 +176,7 @@ namespace DictationUtils
                     {
                         if (!isClosing && !isServiceMode)
                         {
-                            MessageBox.Show(MessageBoxHelper.MessageBoxOwner, string.Format(VocoProjectResources.Resources.AppStoppedByError, VocoProjectResources.ResourcesForVersions.Title), VocoProjectResources.Resources.ErrorTitle, System.Windows.MessageBoxButton.OK,
-                                   System.Windows.MessageBoxImage.Hand);
+                            ShowStoppedByError();
                         }
 
                         if (ClosingApplicationEvent != null)
@@ -193,6 +192,15 @@ namespace DictationUtils
                     Process.GetCurrentProcess().Kill();
                 }
             }
+        }
+
+        /// <summary>
+        /// Окно WPF в своём методе: Report работает и там, где WPF нет (Mono)
+        /// </summary>
+        private static void ShowStoppedByError()
+        {
+            MessageBox.Show(MessageBoxHelper.MessageBoxOwner, string.Format(VocoProjectResources.Resources.AppStoppedByError, VocoProjectResources.ResourcesForVersions.Title), VocoProjectResources.Resources.ErrorTitle, System.Windows.MessageBoxButton.OK,
+                   System.Windows.MessageBoxImage.Hand);
         }
 
         /// <summary>

@@ -99,7 +99,7 @@ namespace DictationUtils
 
                 switch (ResourceHelper.ProductName)
                 {
-                    case ProductNames.CEASAR:
+                    case ProductNames.Ceasar:
                     case ProductNames.LVCSR:
                         iconUri = new Uri("pack://application:,,,/DictationUtils;component/Ceasar.ico", UriKind.Absolute);
                         break;

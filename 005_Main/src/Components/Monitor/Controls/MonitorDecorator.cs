@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using LorreviaProjectResources;
+using VocoProjectResources;
 
 namespace Obtano.Service.Components.Monitor.Controls
 {

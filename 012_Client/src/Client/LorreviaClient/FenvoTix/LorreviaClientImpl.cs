@@ -7,7 +7,7 @@ using SuperSocket.ClientEngine;
 using WebSocket4Net;
 using WsCommands;
 using FenvoTix.Properties;
-using LorreviaProjectResources;
+using VocoProjectResources;
 using ErrorEventArgs = SuperSocket.ClientEngine.ErrorEventArgs;
 
 namespace FenvoTix {
@@ -28,7 +28,7 @@ namespace FenvoTix {
         }
 
         private WebSocketState state;
-        private static readonly string USER_AGENT = LorreviaProjectResources.Resources.InternalProductName;
+        private static readonly string USER_AGENT = VocoProjectResources.Resources.InternalProductName;
         private static readonly int SERVER_PING_TIMEOUT_MS = 60000; //60 seconds
         private static readonly int WATCH_DOG_TIMEOUT = 30000; //disconnect if queue's poling (GET) thread is not pulling the queue each 30sec
         private static readonly int SHUTDOWN_TERMINATION_TIMEOUT_MS = 1500; //Wait 1.5 seconds for the GET thread to stop
