@@ -162,7 +162,7 @@ namespace AsrServer
         public void PushText(string text)
         {
             MessageWrapper.MessageType tp = MessageWrapper.getMessageType(text);
-            if(tp == MessageWrapper.MessageType.State)
+            if(tp == MessageWrapper.MessageType.STATE)
             {
                 MessageState msgSrc = MessageWrapper.deserialize<MessageState>(text);
                 int percent = (int)(100.0 * queue.Count / INPUT_QUEUE_SIZE);
@@ -175,7 +175,7 @@ namespace AsrServer
             {
                 queue.Add(text);
 
-                if (tp == MessageWrapper.MessageType.Stream)
+                if (tp == MessageWrapper.MessageType.START_STOP_STREAM)
                 {
                     MessageStream msg = MessageWrapper.deserialize<MessageStream>(text);
                     if (!msg.waitUntilProcess && !msg.isStart)
@@ -374,7 +374,7 @@ namespace AsrServer
             AsrSdkWord target = new AsrSdkWord();
             target.Begin = source.Begin;
             target.DictorNum = source.DictorNum;
-            target.EndSentence = source.EndSentence;
+            target.EndSentence = (AsrSdkWord.TypeOfStops)source.EndSentence;
             target.Index = source.Index;
             target.Length = source.Length;
             target.ProbabilityNorm = source.ProbabilityNorm;
@@ -416,17 +416,13 @@ namespace AsrServer
             MessageWrapper.MessageType type = MessageWrapper.getMessageType(text);
             switch (type)
             {
-                case MessageWrapper.MessageType.Stream:
+                case MessageWrapper.MessageType.START_STOP_STREAM:
                     {
                         MessageStream msg = MessageWrapper.deserialize<MessageStream>(text);
                         ProcessMessageStream(msg);
                     }
                         break;
-                case MessageWrapper.MessageType.Command:
-                    {
-                    }
-                    break;
-                case MessageWrapper.MessageType.Ping:
+                case MessageWrapper.MessageType.PING:
                     {
                         MessagePing ping = MessageWrapper.deserialize<MessagePing>(text);
                         if(ping.isTransportPing == false)
@@ -500,7 +496,8 @@ namespace AsrServer
 
         void sendMikeLevel(ASRSDK.InputQuality inputQuality)
         {
-            WsCommands.MessageMikeLevel.MikeLevel mikeLvl = inputQuality;
+            WsCommands.MessageMikeLevel.MikeLevel mikeLvl = inputQuality == ASRSDK.InputQuality.TooLoud ? MessageMikeLevel.MikeLevel.LoudSpeech
+                : inputQuality == ASRSDK.InputQuality.TooQuiet ? MessageMikeLevel.MikeLevel.QuietSpeech : MessageMikeLevel.MikeLevel.NormalSpeech;
             MessageMikeLevel msg = new MessageMikeLevel(mikeLvl);
             session.SendText(MessageWrapper.serialize1(msg));
         }

@@ -466,7 +466,7 @@ namespace DictationApp
 			StoreDictAppSettings();
 			logger.Info(@"Application stops...");
 			if (!HardcodedSettings.Instance.RemoteServerMode)
-				DictationServerStarter.DeleteInstance();
+				DictationServerStarter.DeleteInstance(null);
 			SoundSettingsModel.Instance.Dispose();
 			DestroyController();
 			if (null != notifyIcon)

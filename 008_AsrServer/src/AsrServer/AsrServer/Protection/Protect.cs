@@ -56,15 +56,15 @@ namespace AsrServer.Protection
             switch (type)
             {
                 case HaspReaderNet.FeatureDataNet.TYPES.ED_LOGIN:
-                    return ProtectionData.ProtectionLicenseType.Concurrency;
+                    return ProtectionData.ProtectionLicenseType.PLT_EXECUTIONS;
                 case HaspReaderNet.FeatureDataNet.TYPES.ED_TIME:
-                    return ProtectionData.ProtectionLicenseType.Session;
+                    return ProtectionData.ProtectionLicenseType.PLT_TRIAL;
                 case HaspReaderNet.FeatureDataNet.TYPES.ED_PERPETUAL:
-                    return ProtectionData.ProtectionLicenseType.Perpetual;
+                    return ProtectionData.ProtectionLicenseType.PLT_PERPETUAL;
                 case HaspReaderNet.FeatureDataNet.TYPES.ED_DAYS:
-                    return ProtectionData.ProtectionLicenseType.ExpirationDate;
+                    return ProtectionData.ProtectionLicenseType.PLT_EXPIRATION;
                 default:
-                    return ProtectionData.ProtectionLicenseType.None;
+                    return ProtectionData.ProtectionLicenseType.PLT_UNDEFINED;
             }
         }
 
@@ -81,7 +81,7 @@ namespace AsrServer.Protection
                     bool expDate = false;
                     bool concurrency = false, perpetual = false;
                     WsCommands.ProtectionData pd = new ProtectionData();
-                    pd.m_ProtectionType = ProtectionData.ProtectionType.Hasp;
+                    pd.m_ProtectionType = ProtectionData.ProtectionType.PT_HASP;
                     pd.m_CountOfLicenses = 1;
                     pd.m_CountOfCapturedLicenses = 0;
                     foreach (HaspReaderNet.FeatureDataNet feature in features)
@@ -138,7 +138,7 @@ namespace AsrServer.Protection
                             
                         }
                     }
-                    if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.None)
+                    if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_UNDEFINED)
                         pd = null;
                     return pd;
                 }
