@@ -72,7 +72,7 @@ namespace Obtano.Service
 			                                    			this,
 			                                    			new ServicePropertyChangedEventArgs<double>(
 			                                    				this,
-			                                    				GainManager.Instance.Gain,
+			                                    				GainManager.Instance.OldGain,
 			                                    				GainManager.Instance.Gain));
 			                                    	}
 			                                    };
@@ -421,7 +421,7 @@ namespace Obtano.Service
 
 		public void SetCommands(IEnumerable<ReplaceCommand> _commands)
 		{
-			CommandsManager.InitializeCommandList(_commands);
+			CommandsManager.Instance.InitializeCommandList(_commands);
 		}
 
 		#endregion
