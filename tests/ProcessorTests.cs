@@ -17,10 +17,10 @@ namespace Program.Tests
     public class ProcessorTests : IDisposable
     {
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern int stub_read_text([Out] char[] buffer, int max);
+        internal static extern int stub_read_text([Out] char[] buffer, int max);
 
         [DllImport("user32.dll")]
-        private static extern void stub_clear_text();
+        internal static extern void stub_clear_text();
 
         private static readonly string CommandsFile = HardcodedSettings.Instance.BaseAppFolder + "\\settings\\customized_commands.xml";
 
@@ -51,7 +51,7 @@ namespace Program.Tests
             engine.ProcessText(new MessageText(text, streamId, isFinal, words.ToList()));
         }
 
-        private static string WindowText(string expected)
+        internal static string WindowText(string expected)
         {
             var buffer = new char[4096];
             string text = string.Empty;

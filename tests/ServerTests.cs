@@ -18,7 +18,7 @@ using Xunit;
 namespace Program.Tests
 {
     // The tests begin behind the licence check: they build what DictationServerStarter builds, without Protect.
-    public class ServerTests : IDisposable
+    public partial class ServerTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid()) + Path.DirectorySeparatorChar;
         private readonly List<IDisposable> toClose = new List<IDisposable>();

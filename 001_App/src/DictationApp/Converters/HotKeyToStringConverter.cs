@@ -21,9 +21,9 @@ namespace DictationApp.Converters
 
         public static string GetHotkeyText(Hotkey hotkey)
         {
-            if (hotkey == Hotkey.CtrlDouble)
+            if (hotkey == Hotkey.DoubleCtrl)
                 return "Ctrl 2 раза";
-            if (hotkey == Hotkey.AltDouble)
+            if (hotkey == Hotkey.DoubleAlt)
                 return "Alt 2 раза";
             return "(Не назначено)";
         }

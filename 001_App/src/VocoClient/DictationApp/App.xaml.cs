@@ -377,7 +377,7 @@ namespace DictationApp
 			clientConfig.gain = dictAppSettings.Gain;
 			controller.Start(clientConfig, (Hotkey) DictationApp.Properties.Settings.Default.Hotkey);
 
-			if (controller.Hotkey == Hotkey.NoHotkey)
+			if (controller.Hotkey == Hotkey.None)
 			{
 				if (DictationApp.Properties.Settings.Default.Hotkey != (int) controller.Hotkey)
 				{
@@ -408,7 +408,7 @@ namespace DictationApp
 			Settings.Default.Save();
 		}
 
-		private AsrServerConnectionState _prevState = AsrServerConnectionState.NotConnected;
+		private AsrServerConnectionState _prevState = AsrServerConnectionState.Idle;
 
 		private
 		void
@@ -416,14 +416,14 @@ namespace DictationApp
 		{
 			switch (e)
 			{
-				case AsrServerConnectionState.NotConnected:
+				case AsrServerConnectionState.Idle:
 					ServiceManager.Instance.IsIdle = false;
 					ServiceManager.Instance.Hide();
-					if (_prevState == AsrServerConnectionState.Connecting || _prevState == AsrServerConnectionState.Connected)
+					if (_prevState == AsrServerConnectionState.Connected || _prevState == AsrServerConnectionState.Ready)
 						notifyIcon.ShowBalloonTip(VocoProjectResources.Resources.AttentionTitle, VocoProjectResources.Resources.CannotConnectToServer,
 							BalloonIcon.Info);
 					break;
-				case AsrServerConnectionState.Initializing:
+				case AsrServerConnectionState.Connecting:
 					ServiceManager.Instance.IsIdle = false;
 					break;
 				default:

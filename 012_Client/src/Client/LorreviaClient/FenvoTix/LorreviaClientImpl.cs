@@ -11,7 +11,7 @@ using VocoProjectResources;
 using ErrorEventArgs = SuperSocket.ClientEngine.ErrorEventArgs;
 
 namespace FenvoTix {
-    internal sealed class LorreviaClientImpl : LorreviaClient {
+    public sealed class LorreviaClientImpl : VocoClient {
         private readonly FenvoTixLog log;
         private readonly string url;
         private readonly List<KeyValuePair<string, string>> cookies = new List<KeyValuePair<string, string>>();
@@ -160,44 +160,44 @@ namespace FenvoTix {
 
         private void ProcessIncomingMessage(string text) {
             var type = MessageWrapper.getMessageType(text);
-            if (type != MessageWrapper.MessageType.TYPE_MIKE_LEVEL)
+            if (type != MessageWrapper.MessageType.MIKE_LEVEL)
                 log.DebugFormat("Incoming msg: '{0}' {1}", type, text);
 
             idleTimer.Restart();
             switch (type) {
-                case MessageWrapper.MessageType.TYPE_STREAM:
+                case MessageWrapper.MessageType.START_STOP_STREAM:
                     MessageStream streamMsg = MessageWrapper.deserialize<MessageStream>(text);
                     StreamReceived(this, streamMsg);
                     break;
 
-                case MessageWrapper.MessageType.TYPE_TEXT:
+                case MessageWrapper.MessageType.TEXT:
                     MessageText textMsg = MessageWrapper.deserialize<MessageText>(text);
                     TextReceived(this, textMsg);
                     break;
 
-                case MessageWrapper.MessageType.TYPE_PING:
+                case MessageWrapper.MessageType.PING:
                     MessagePing pingMsg = MessageWrapper.deserialize<MessagePing>(text);
                     if (!pingMsg.isTransportPing) {
                         PingReceived(this, pingMsg);
                     }
                     break;
 
-                case MessageWrapper.MessageType.TYPE_FOR_USER:
+                case MessageWrapper.MessageType.FOR_USER:
                     MessageForUser forUserMsg = MessageWrapper.deserialize<MessageForUser>(text);
                     ShutdownNotificationReceived(this, forUserMsg);
                     break;
 
-                case MessageWrapper.MessageType.TYPE_MIKE_LEVEL:
+                case MessageWrapper.MessageType.MIKE_LEVEL:
                     MessageMikeLevel micMsg = MessageWrapper.deserialize<MessageMikeLevel>(text);
                     MikeLevelReceived(this, micMsg);
                     break;
 
-                case MessageWrapper.MessageType.TYPE_READY:
+                case MessageWrapper.MessageType.READY:
                     MessageReady readyMsg = MessageWrapper.deserialize<MessageReady>(text);
                     OnReady(readyMsg);
                     break;
 
-                case MessageWrapper.MessageType.TYPE_STATE:
+                case MessageWrapper.MessageType.STATE:
                     MessageState stateMsg = MessageWrapper.deserialize<MessageState>(text);
                     StateReceived(this, stateMsg);
                     break;
