@@ -99,7 +99,7 @@ namespace AsrThemeStudyUi
 
 			Func<Exception, bool> errorHappened = s =>
 				{
-					return this.CancellationTokenSource.IsCancellationRequested;
+					return !this.CancellationTokenSource.IsCancellationRequested;
 				};
 
 			try

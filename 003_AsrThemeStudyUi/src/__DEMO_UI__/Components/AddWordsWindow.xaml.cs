@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using AsrThemeStudyUi.Documents;
 using AsrThemeStudyUi.ViewModels;
+using AppContext = AsrThemeStudyUi.ViewModels.AppContext;
 using GalaSoft.MvvmLight.CommandWpf;
 
 namespace AsrThemeStudyUi.Components

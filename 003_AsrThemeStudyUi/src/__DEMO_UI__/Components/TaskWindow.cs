@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using AsrThemeStudyUi.ViewModels;
+using AppContext = AsrThemeStudyUi.ViewModels.AppContext;
 using GalaSoft.MvvmLight.CommandWpf;
 
 namespace AsrThemeStudyUi.Components
