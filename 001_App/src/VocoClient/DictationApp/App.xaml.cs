@@ -366,6 +366,7 @@ namespace DictationApp
 				controller = controllerFactory.CreateDebug(port, DictationApp.Properties.Settings.Default.UsePunctuator);
 
 			ServiceManager.Instance.FakeShow();
+			ServiceManager.Instance.Start();
 			ThemeColor colorSwitch;
 			if (Enum.TryParse(ResourcesForVersions.ThemeColor, out colorSwitch))
 				ThemeProperties.Instance.ThemeColor = colorSwitch;

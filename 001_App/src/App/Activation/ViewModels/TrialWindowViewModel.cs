@@ -1,4 +1,3 @@
-using MikeRecorder.CommonClasses.FreeMode.Dialog;
 using WsCommands;
 
 namespace DictationApp.Activation.ViewModels
@@ -9,9 +8,9 @@ namespace DictationApp.Activation.ViewModels
         {
             int daysLeft = pd.m_DaysLeft;
 
-            if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PROTECTION_TYPE_FREE_MODE_TIMER)
+            if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_TRIAL)
                 Message = string.Format("Программа работает в пробном режиме. Осталось {0} дней.", pd.m_DaysLeft);
-            else if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PROTECTION_TYPE_TIME_LIMITATION)
+            else if (pd.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_EXPIRATION)
                 Message = string.Format("Программа работает в режиме ограничения времени использования. Осталось {0} дней.", pd.m_DaysLeft);
             else
             {

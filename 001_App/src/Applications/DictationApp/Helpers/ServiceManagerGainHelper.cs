@@ -127,9 +127,12 @@ namespace DictationApp.Helpers
 
         private void Mike_DataAvailable(object sender, WaveInEventArgs e)
         {
+            var buffer = new byte[e.BytesRecorded];
+            Array.Copy(e.Buffer, buffer, e.BytesRecorded);
             GetDispatcher().BeginInvoke(new Action(() =>
             {
                 if (_mike == null || !AppHelper.IsControllerCreated) return;
+                ServiceManager.Instance.Settings.SignalLevel = LevelCalc.getSoundLevel(buffer);
                 var currentGain = ServiceManager.Instance.Gain;
                 if (currentGain == _mike.Gain) return;
                 if (_gainChangesByUser) return;

@@ -1,6 +1,5 @@
 namespace DictationApp.Activation
 {
-    using DictationApp.Activation.Properties;
     using DictationApp.Activation.ViewModels;
     using DictationApp.Helpers;
     using GalaSoft.MvvmLight.CommandWpf;
@@ -148,7 +147,7 @@ namespace DictationApp.Activation
         public bool IsUpdateExpired => _updateData.m_LastUpdateTimestamp == null || _updateData.m_DaysLeft <= 0;
 
         public bool IsTrialExpired => _data.m_LastUpdateTimestamp == null
-                   || (_data.m_LicenseType != ProtectionData.ProtectionLicenseType.CheckLimit && _data.m_DaysLeft <= 0);
+                   || (_data.m_LicenseType != ProtectionData.ProtectionLicenseType.PLT_EXECUTIONS && _data.m_DaysLeft <= 0);
 
         public bool IsTrial => !IsTrialExpired;
 

@@ -88,7 +88,7 @@ namespace DictationApp
         {
             get
             {
-                bool executed = Mutex.TryOpenExisting(Resources.LearningAppInternalName, System.Security.AccessControl.MutexRights.Synchronize, out Mutex mutex);
+                bool executed = Mutex.TryOpenExisting(VocoProjectResources.Resources.LearningAppInternalName, System.Security.AccessControl.MutexRights.Synchronize, out Mutex mutex);
                 return executed;
             }
         }

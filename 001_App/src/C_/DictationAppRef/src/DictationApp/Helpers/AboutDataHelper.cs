@@ -5,14 +5,8 @@ using System.Windows.Input;
 using DictationApp.Activation;
 using System.IO;
 using System.Threading;
-using DictationApp.OfficePlugin;
-using DictationApp.WindowsAtapter;
-using DictationApp.Dragon;
-using DictationApp.AppUserSettings;
 using DictationApp.SystemInformation;
-using DictationApp.Setup;
 
-using DictationApp.ApplicationSettings;
 
 using DictationUtils;
 using Obtano.Service;
@@ -97,7 +91,7 @@ namespace DictationApp.Helpers
         {
             get
             {
-                return _data == null ? false : !RequiresRestart && (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.licenseTrial);
+                return _data == null ? false : !RequiresRestart && (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_TRIAL);
             }
         }
 
@@ -105,7 +99,7 @@ namespace DictationApp.Helpers
         {
             get
             {
-                return _data == null ? false : !RequiresRestart && (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.licenseHome);
+                return _data == null ? false : !RequiresRestart && (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_EXPIRATION);
             }
         }
 
@@ -113,7 +107,7 @@ namespace DictationApp.Helpers
         {
             get
             {
-                return _data == null ? false : (!RequiresRestart && _data.m_LicenseType == ProtectionData.ProtectionLicenseType.licensePerpetual);
+                return _data == null ? false : (!RequiresRestart && _data.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_PERPETUAL);
             }
         }
 
@@ -136,13 +130,13 @@ namespace DictationApp.Helpers
 
                 switch (_data.m_LicenseType)
                 {
-                    case ProtectionData.ProtectionLicenseType.licensePerpetual:
+                    case ProtectionData.ProtectionLicenseType.PLT_PERPETUAL:
                         return "постоянная";
 
-                    case ProtectionData.ProtectionLicenseType.licenseTrial:
+                    case ProtectionData.ProtectionLicenseType.PLT_TRIAL:
                         return "пробная";
 
-                    case ProtectionData.ProtectionLicenseType.licenseHome:
+                    case ProtectionData.ProtectionLicenseType.PLT_EXPIRATION:
                         return "домашняя";
                 }
 
@@ -197,7 +191,7 @@ namespace DictationApp.Helpers
         {
             get
             {
-                if (_updateData.m_LicenseType == ProtectionData.ProtectionLicenseType.licensePerpetual)
+                if (_updateData.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_PERPETUAL)
                 {
                     return _updateButtonLabel;
                 }
@@ -288,7 +282,7 @@ namespace DictationApp.Helpers
 
         public void TryNotify()
         {
-            if (_data.m_LicenseType != ProtectionData.ProtectionLicenseType.licensePerpetual)
+            if (_data.m_LicenseType != ProtectionData.ProtectionLicenseType.PLT_PERPETUAL)
             {
                 bool? result = TryActivate();
                 if (result != true)
@@ -303,7 +297,7 @@ namespace DictationApp.Helpers
                 Notify(NotificationType.NoFreeLicense);
                 return;
             }
-            if (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.licenseHome && _data.m_DaysLeft >= 0 && _data.m_DaysLeft <= 4)
+            if (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_EXPIRATION && _data.m_DaysLeft >= 0 && _data.m_DaysLeft <= 4)
             {
                 if (!_notifyHistory.Exists(t => t == NotificationType.SoonExpire))
                 {
@@ -312,7 +306,7 @@ namespace DictationApp.Helpers
                 }
                 return;
             }
-            if (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.licenseTrial && _data.m_DaysLeft >= 0 && _data.m_DaysLeft <= 2)
+            if (_data.m_LicenseType == ProtectionData.ProtectionLicenseType.PLT_TRIAL && _data.m_DaysLeft >= 0 && _data.m_DaysLeft <= 2)
             {
                 if (!_notifyHistory.Exists(t => t == NotificationType.TrialSoonExpire))
                 {
@@ -332,7 +326,7 @@ namespace DictationApp.Helpers
 
             UpdateProtectionData();
 
-            Instance.IsUpdateExpired = !Instance._updateData.m_LastUpdateTimestamp.HasValue || Instance._updateData.m_LicenseType != ProtectionData.ProtectionLicenseType.licensePerpetual && !(Instance._updateData.m_DaysLeft > 0);
+            Instance.IsUpdateExpired = !Instance._updateData.m_LastUpdateTimestamp.HasValue || Instance._updateData.m_LicenseType != ProtectionData.ProtectionLicenseType.PLT_PERPETUAL && !(Instance._updateData.m_DaysLeft > 0);
         }
 
         public static string LicenseInfo

@@ -17,7 +17,7 @@ namespace DictationApp.Helpers
         {
             get
             {
-                return IsControllerCreated && GetController().Mode == Processor.EngineState.ENGINE_STATE_STARTED;
+                return IsControllerCreated && GetController().Mode == Processor.EngineState.ON;
             }
         }
 
