@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using ProductInstallator.ViewModel;
-using Utils;
 
 namespace ProductInstallator.UcWnd
 {

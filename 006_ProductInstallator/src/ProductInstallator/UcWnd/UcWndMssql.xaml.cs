@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using ProductInstallator.ViewModel;
-using Utils;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace ProductInstallator.UcWnd

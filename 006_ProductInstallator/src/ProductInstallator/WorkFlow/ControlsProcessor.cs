@@ -1,4 +1,3 @@
-using ProductInstallator.Resources;
 using ProductInstallator.UcWnd;
 using ProductInstallator.ViewModel;
 using RALMEFEN.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using RALMEFEN.Utils;
 using ProductInstallator.WorkFlow;
-using Xceed.Wpf.Toolkit;
 using UtilsLog = RALMEFEN.Utils.Log;
 
 namespace ProductInstallator.ViewModel

@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using System.Windows.Navigation;
 using System.Diagnostics;
 using ProductInstallator.WorkFlow;
-using ProductInstallator.Common;
 using RALMEFEN.Utils;
 using ProductInstallator.ViewModel;
 

@@ -1,7 +1,6 @@
 using System;
 using ProductInstallator.WorkFlow;
 using ProductInstallator.Commands;
-using Xceed.Wpf.Toolkit;
 using RALMEFEN.Utils;
 using Microsoft.Win32;
 
