@@ -78,10 +78,7 @@ namespace Program.Tests
         public void AnIdleClientDisconnects()
         {
             var silent = new WebSocketServer<SilentSession>();
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int silentPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int silentPort = FreePort();
             silent.Setup(new RootConfig(), new ServerConfig { Ip = "127.0.0.1", Port = silentPort });
             Assert.True(silent.Start());
             var client = new LorreviaClientImpl("127.0.0.1", silentPort, false, "desk-1", "tests", 1, new FenvoTixLog("tests"));

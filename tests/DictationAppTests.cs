@@ -44,10 +44,7 @@ namespace Program.Tests
         [Fact]
         public void TheUpdateCheckReadsTheNewestVersionAndFailsQuietly()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/voco.versions";
-            probe.Stop();
+            string url = "http://127.0.0.1:" + ServerTests.FreePort() + "/voco.versions";
             Assert.Null(new UpdateManager(url).CheckForNewVersion());
 
             var listener = new HttpListener();

@@ -43,6 +43,16 @@ namespace Program.Tests
             }
         }
 
+        /// <summary>A port on 127.0.0.1 that nothing listens on.</summary>
+        internal static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int free = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return free;
+        }
+
         private ServerSettings Settings(int engineCount, bool dynamic, string dataPath = "")
         {
             string file = dir + "server.config";
@@ -61,10 +71,7 @@ namespace Program.Tests
             server = new WsAsrServer();
             server.NewMessageReceived += (session, text) => session.Engine.PushText(text);
             server.SessionClosed += (session, reason) => session.OnSessionStopped(reason);
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            port = FreePort();
             Assert.True(server.Setup(new RootConfig(), new ServerConfig { Ip = settings.Ip, Port = port, MaxConnectionNumber = settings.EngineCount * 3 }));
             Assert.True(server.Start());
         }
@@ -236,10 +243,7 @@ namespace Program.Tests
         [Fact]
         public void RecordedSoundAndTextArePostedAndThenDeleted()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/files/";
-            probe.Stop();
+            string url = "http://127.0.0.1:" + FreePort() + "/files/";
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();

@@ -67,10 +67,7 @@ namespace Program.Tests
         [Fact]
         public void AnUnreachableMailServerIsReportedAsSuch()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var settings = new ImapSettings { Host = "127.0.0.1", Port = ((IPEndPoint)probe.LocalEndpoint).Port, UseSsl = false };
-            probe.Stop();
+            var settings = new ImapSettings { Host = "127.0.0.1", Port = ServerTests.FreePort(), UseSsl = false };
             Assert.ThrowsAny<SocketException>(() => ImapMailReader.Instance.GetMailboxes("user", "secret", settings, CancellationToken.None));
             var errors = new List<Exception>();
             Assert.False(ImapMailReader.Instance.ExtractTextFromMail("user", "secret", settings, new[] { "INBOX" }, (m, n) => true, (n, t, m) => true, e => { errors.Add(e); return true; }));
