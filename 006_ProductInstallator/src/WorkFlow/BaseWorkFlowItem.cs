@@ -15,6 +15,7 @@ namespace ProductInstallator.WorkFlow
         NotInstalled,
         Processing,
         Error,
-        Installed
+        Installed,
+        Correct
     }
 }

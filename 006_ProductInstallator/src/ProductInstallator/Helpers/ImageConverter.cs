@@ -10,10 +10,10 @@ namespace ProductInstallator.Helpers
 {
     public class ImageConverter : IValueConverter
     {
-        private static readonly ImageSource RED = new BitmapImage(new Uri("pack://application:,,/ProductInstallator;component/Interface/red.png"));
-        private static readonly ImageSource YELLLOW = new BitmapImage(new Uri("pack://application:,,/ProductInstallator;component/Interface/yellow.png"));
-        private static readonly ImageSource GREEN = new BitmapImage(new Uri("pack://application:,,/ProductInstallator;component/Interface/green.png"));
-        private static readonly ImageSource GREY = new BitmapImage(new Uri("pack://application:,,/ProductInstallator;component/Interface/grey.png"));
+        private static readonly ImageSource RED = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/red.png"));
+        private static readonly ImageSource YELLLOW = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/yellow.png"));
+        private static readonly ImageSource GREEN = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/green.png"));
+        private static readonly ImageSource GREY = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/grey.png"));
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

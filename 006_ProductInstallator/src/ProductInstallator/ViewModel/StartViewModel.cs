@@ -179,7 +179,7 @@ namespace ProductInstallator.ViewModel
             set
             {
                 m_firstInfo = value;
-                this.NotifyPropertyChanged("LabelDifPart");
+                this.NotifyPropertyChanged("First");
             }
         }
         public string Welcome

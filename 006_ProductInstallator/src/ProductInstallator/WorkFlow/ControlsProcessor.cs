@@ -50,7 +50,9 @@ namespace ProductInstallator.WorkFlow
             Upgrade,
             Remove,
             Downgrade,
-            Parallel
+            Parallel,
+            Update,
+            Unknown
         }
         #region Properties
         public bool IsInstalled

@@ -34,8 +34,8 @@ namespace ProductInstallator.ViewModel
         private string m_nextText = Properties.Resources.NextButton;
         private string m_cancelText = Properties.Resources.CancelButton;
         private string m_backText = Properties.Resources.BackButton;
-        private string m_modifyText = Properties.Resources.BackButton;
-        private string m_uninstallText = Properties.Resources.BackButton;
+        private string m_modifyText = Properties.Resources.ModifyText;
+        private string m_uninstallText = Properties.Resources.RemoveText;
         private DelegateCommand m_cancelCommand;
         private DelegateCommand m_nextCommand;
         private DelegateCommand m_backCommand;
@@ -234,7 +234,6 @@ namespace ProductInstallator.ViewModel
         public InstallationViewModel(Dispatcher _dispatcher, BootstrapperApplication _bootstrapper = null)
         {
             Localization.Instance.SetCulture();
-            BAProcessor.Instance.SetBA(_bootstrapper, _dispatcher);
             MainTitle = Properties.Resources.Installation;
             ControlsProcessor.Action installAction = ControlsProcessor.Instance.InstallAction;
             _bootstrapper.Engine.Detect();

@@ -19,7 +19,7 @@ namespace ProductInstallator.ViewModel
             set
             {
                 m_selectedProtocol = value;
-                NotifyPropertyChanged("m_selectedProtocol");
+                NotifyPropertyChanged("SelectedProtocol");
             }
         }
 

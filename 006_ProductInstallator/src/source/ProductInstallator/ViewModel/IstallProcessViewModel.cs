@@ -157,7 +157,7 @@ namespace ProductInstallator.ViewModel
                     case ControlsProcessor.Action.Install:
                         break;
                     case ControlsProcessor.Action.Modify:
-                        BAProcessor.Instance.StartInstall();
+                        BAProcessor.Instance.StartModify();
                         break;
                     case ControlsProcessor.Action.Repair:
                         BAProcessor.Instance.StartRepair();

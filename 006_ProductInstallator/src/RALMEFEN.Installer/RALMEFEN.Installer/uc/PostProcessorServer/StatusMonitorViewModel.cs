@@ -16,7 +16,7 @@ namespace ProductInstallator.ViewModel
             set
             {
                 uiEditPassword = value;
-                NotifyPropertyChanged("ServerHost");
+                NotifyPropertyChanged("UiEditPassword");
                 CheckNextActivity();
             }
         }

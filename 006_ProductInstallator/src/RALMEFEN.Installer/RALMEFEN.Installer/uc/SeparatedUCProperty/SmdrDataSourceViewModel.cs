@@ -21,7 +21,7 @@ namespace ProductInstallator.ViewModel
                 {
                     m_InstallationVM.IsNexEnabled = true;
                     BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaDataSource"] = value;
-                    NotifyPropertyChanged("MbaDataSource");
+                    NotifyPropertyChanged("DataSource");
                 }
             }
         }

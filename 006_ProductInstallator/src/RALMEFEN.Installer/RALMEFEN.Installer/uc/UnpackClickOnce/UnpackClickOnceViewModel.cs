@@ -90,7 +90,7 @@ namespace ProductInstallator.ViewModel
                 if (checkPath(ClickOnceStoragePath))
                 {
                     BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaClickOncePath"] = ClickOnceStoragePath;
-                    NotifyPropertyChanged("MbaClickOncePath");
+                    NotifyPropertyChanged("ClickOnceStoragePath");
 
                     Unsubscribe();
                     return true;

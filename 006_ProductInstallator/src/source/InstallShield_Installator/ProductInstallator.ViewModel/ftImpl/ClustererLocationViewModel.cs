@@ -53,8 +53,11 @@ namespace ProductInstallator.ViewModel
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaHostname"] = Hostname;
 
                 string[] spltted = Hostname.Split(':');
-                string port = spltted[1];
-                BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaRmiPort"] = port;
+                if (spltted.Length > 1)
+                {
+                    string port = spltted[1];
+                    BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaRmiPort"] = port;
+                }
                
                 Unsubscribe();
                 return true;

@@ -16,7 +16,7 @@ namespace ProductInstallator.ViewModel
             set
             {
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaE1Mode"] = value ? ("0") : ("1") ;
-                NotifyPropertyChanged("E1Mode");
+                NotifyPropertyChanged("ISDNPRI_selected");
             }
         }
 
@@ -29,7 +29,7 @@ namespace ProductInstallator.ViewModel
             set
             {
                 ISDNPRI_selected = !value;
-                NotifyPropertyChanged("E1Mode");
+                NotifyPropertyChanged("R2_selected");
             }
         }
 
