@@ -1,0 +1,57 @@
+using ProductInstallator.WorkFlow;
+
+namespace ProductInstallator.ViewModel
+{
+    /// <summary>
+    /// Версия АТС (MbaApcVersion: 4 или 5) и адрес её OAI (MbaOaiAddress).
+    /// </summary>
+    public class APCVersionViewModel : BaseUCViewModel
+    {
+        public APCVersionViewModel(InstallationViewModel _vm)
+            : base(_vm)
+        {
+            CheckNextActivity();
+        }
+
+        public bool IsVersion5
+        {
+            get
+            {
+                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
+                return variables.Contains("MbaApcVersion") && variables["MbaApcVersion"] == "5";
+            }
+            set
+            {
+                BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaApcVersion"] = value ? "5" : "4";
+                NotifyPropertyChanged("IsVersion5");
+                NotifyPropertyChanged("IsVersion4");
+            }
+        }
+
+        public bool IsVersion4
+        {
+            get { return !IsVersion5; }
+            set { IsVersion5 = !value; }
+        }
+
+        public string OaiAddress
+        {
+            get
+            {
+                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
+                return variables.Contains("MbaOaiAddress") ? variables["MbaOaiAddress"] : string.Empty;
+            }
+            set
+            {
+                BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaOaiAddress"] = value;
+                NotifyPropertyChanged("OaiAddress");
+                CheckNextActivity();
+            }
+        }
+
+        private void CheckNextActivity()
+        {
+            m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(OaiAddress);
+        }
+    }
+}

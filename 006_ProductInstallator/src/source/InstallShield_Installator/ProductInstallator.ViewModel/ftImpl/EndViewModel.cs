@@ -1,0 +1,44 @@
+using ProductInstallator.WorkFlow;
+
+namespace ProductInstallator.ViewModel
+{
+    /// <summary>
+    /// Последняя страница: итог установки и нужна ли перезагрузка.
+    /// </summary>
+    public class EndViewModel : BaseUCViewModel
+    {
+        public EndViewModel(InstallationViewModel _vm)
+            : base(_vm)
+        {
+            m_InstallationVM.NextText = Properties.Resources.FinishButton;
+            m_InstallationVM.IsNexEnabled = true;
+        }
+
+        public string Header
+        {
+            get { return Properties.Resources.EndHeader; }
+        }
+
+        public string Result
+        {
+            get
+            {
+                if (ControlsProcessor.Instance.CancelInstall)
+                {
+                    return Properties.Resources.EndParagraphFirstCancel;
+                }
+                return BAProcessor.Instance.InstallationStatus == 0 ? Properties.Resources.EndParagraphFirstSuccess : Properties.Resources.EndParagraphFirstFailure;
+            }
+        }
+
+        public bool NeedReset
+        {
+            get { return ControlsProcessor.Instance.NeedReset; }
+        }
+
+        public string ResetText
+        {
+            get { return Properties.Resources.EndParagraphNeedReset; }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using ProductInstallator.WorkFlow;
+
+namespace ProductInstallator.ViewModel
+{
+    /// <summary>
+    /// Выбор режима работы (MbaMode): значение, которое пользователь вводит или оставляет предложенным.
+    /// </summary>
+    public class ModeChoiceViewModel : BaseUCViewModel
+    {
+        public ModeChoiceViewModel(InstallationViewModel _vm)
+            : base(_vm)
+        {
+            m_InstallationVM.IsNexEnabled = true;
+        }
+
+        public string Mode
+        {
+            get
+            {
+                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
+                return variables.Contains("MbaMode") ? variables["MbaMode"] : string.Empty;
+            }
+            set
+            {
+                BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaMode"] = value;
+                NotifyPropertyChanged("Mode");
+            }
+        }
+    }
+}

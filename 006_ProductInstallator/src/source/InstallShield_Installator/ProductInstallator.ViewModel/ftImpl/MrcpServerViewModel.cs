@@ -1,0 +1,66 @@
+using ProductInstallator.WorkFlow;
+
+namespace ProductInstallator.ViewModel
+{
+    /// <summary>
+    /// Сервер MRCP: число движков распознавания (MbaMrcpAsrEngines) и синтеза (MbaMrcpTtsEngines), ставить ли
+    /// распознавание (MbaMrcpInstallAsr) и синтез (MbaMrcpInstallTts), профиль по умолчанию (MbaMrcpProfile: rus, eng).
+    /// </summary>
+    public class MrcpServerViewModel : BaseUCViewModel
+    {
+        public MrcpServerViewModel(InstallationViewModel _vm)
+            : base(_vm)
+        {
+            CheckNextActivity();
+        }
+
+        public string AsrEnginesCount
+        {
+            get { return Get("MbaMrcpAsrEngines", "1"); }
+            set { Set("MbaMrcpAsrEngines", value, "AsrEnginesCount"); }
+        }
+
+        public string TtsEnginesCount
+        {
+            get { return Get("MbaMrcpTtsEngines", "1"); }
+            set { Set("MbaMrcpTtsEngines", value, "TtsEnginesCount"); }
+        }
+
+        public bool InstallAsr
+        {
+            get { return Get("MbaMrcpInstallAsr", "1") == "1"; }
+            set { Set("MbaMrcpInstallAsr", value ? "1" : "0", "InstallAsr"); }
+        }
+
+        public bool InstallTts
+        {
+            get { return Get("MbaMrcpInstallTts", "1") == "1"; }
+            set { Set("MbaMrcpInstallTts", value ? "1" : "0", "InstallTts"); }
+        }
+
+        public bool IsRussianProfile
+        {
+            get { return Get("MbaMrcpProfile", "rus") == "rus"; }
+            set { Set("MbaMrcpProfile", value ? "rus" : "eng", "IsRussianProfile"); }
+        }
+
+        private static string Get(string name, string defaultValue)
+        {
+            var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
+            return variables.Contains(name) ? variables[name] : defaultValue;
+        }
+
+        private void Set(string name, string value, string property)
+        {
+            BAProcessor.Instance.Bootstrapper.Engine.StringVariables[name] = value;
+            NotifyPropertyChanged(property);
+            CheckNextActivity();
+        }
+
+        private void CheckNextActivity()
+        {
+            int asr, tts;
+            m_InstallationVM.IsNexEnabled = int.TryParse(AsrEnginesCount, out asr) && asr >= 0 && int.TryParse(TtsEnginesCount, out tts) && tts >= 0;
+        }
+    }
+}
