@@ -13,6 +13,8 @@ using ProductInstallator.WorkFlow;
 using RALMEFEN.Utils;
 using Application = System.Windows.Application;
 
+[assembly: BootstrapperApplication(typeof(ProductInstallator.CustomBA))]
+
 namespace ProductInstallator
 {
     public class CustomBA : BootstrapperApplication
