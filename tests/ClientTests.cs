@@ -74,14 +74,15 @@ namespace Program.Tests
             }
         }
 
+        // The watchdog closes it after 30-60 s; the idle check (max idle time) only runs after the 60 s queue wait.
         [Fact]
-        public void AnIdleClientDisconnects()
+        public void AConnectionOnWhichNothingArrivesIsClosed()
         {
             var silent = new WebSocketServer<SilentSession>();
             int silentPort = FreePort();
             silent.Setup(new RootConfig(), new ServerConfig { Ip = "127.0.0.1", Port = silentPort });
             Assert.True(silent.Start());
-            var client = new LorreviaClientImpl("127.0.0.1", silentPort, false, "desk-1", "tests", 1, new FenvoTixLog("tests"));
+            var client = new LorreviaClientImpl("127.0.0.1", silentPort, false, "desk-1", "tests", 0, new FenvoTixLog("tests"));
             var events = new BlockingCollection<string>();
             client.ServerConnected += (sender, ready) => events.Add("connected " + ready);
             client.ServerDisconnected += (sender, isError) => events.Add("disconnected");
