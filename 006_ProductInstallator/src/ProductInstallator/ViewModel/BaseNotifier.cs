@@ -49,5 +49,12 @@ namespace ProductInstallator.ViewModel
         {
             m_InstallationVM = installationViewModel;
         }
+
+        /// <summary>Значение строковой переменной Burn или defaultValue, если её нет.</summary>
+        protected static string Variable(string name, string defaultValue = "")
+        {
+            var variables = WorkFlow.BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
+            return variables.Contains(name) ? variables[name] : defaultValue;
+        }
     }
 }

@@ -15,11 +15,7 @@ namespace ProductInstallator.ViewModel
 
         public bool IsVersion5
         {
-            get
-            {
-                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-                return variables.Contains("MbaApcVersion") && variables["MbaApcVersion"] == "5";
-            }
+            get { return Variable("MbaApcVersion") == "5"; }
             set
             {
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaApcVersion"] = value ? "5" : "4";
@@ -36,11 +32,7 @@ namespace ProductInstallator.ViewModel
 
         public string OaiAddress
         {
-            get
-            {
-                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-                return variables.Contains("MbaOaiAddress") ? variables["MbaOaiAddress"] : string.Empty;
-            }
+            get { return Variable("MbaOaiAddress"); }
             set
             {
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaOaiAddress"] = value;

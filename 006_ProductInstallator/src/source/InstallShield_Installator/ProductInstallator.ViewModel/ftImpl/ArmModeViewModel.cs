@@ -15,11 +15,7 @@ namespace ProductInstallator.ViewModel
 
         public bool IsAdminInstall
         {
-            get
-            {
-                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-                return variables.Contains("MbaArmMode") && variables["MbaArmMode"] == "1";
-            }
+            get { return Variable("MbaArmMode") == "1"; }
             set
             {
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaArmMode"] = value ? "1" : "0";

@@ -15,7 +15,7 @@ namespace ProductInstallator.ViewModel
 
         public bool UseSystemLogin
         {
-            get { return !Variables.Contains("MbaUseSystemLogin") || Variables["MbaUseSystemLogin"] == "1"; }
+            get { return Variable("MbaUseSystemLogin", "1") == "1"; }
             set
             {
                 Variables["MbaUseSystemLogin"] = value ? "1" : "0";
@@ -26,7 +26,7 @@ namespace ProductInstallator.ViewModel
 
         public string UserLogin
         {
-            get { return Variables.Contains("MbaUserLogin") ? Variables["MbaUserLogin"] : string.Empty; }
+            get { return Variable("MbaUserLogin"); }
             set
             {
                 Variables["MbaUserLogin"] = value;

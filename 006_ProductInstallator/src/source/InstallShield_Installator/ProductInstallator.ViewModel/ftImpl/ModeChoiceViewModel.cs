@@ -15,11 +15,7 @@ namespace ProductInstallator.ViewModel
 
         public string Mode
         {
-            get
-            {
-                var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-                return variables.Contains("MbaMode") ? variables["MbaMode"] : string.Empty;
-            }
+            get { return Variable("MbaMode"); }
             set
             {
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaMode"] = value;

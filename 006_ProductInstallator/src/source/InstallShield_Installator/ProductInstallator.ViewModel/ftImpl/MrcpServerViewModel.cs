@@ -16,38 +16,32 @@ namespace ProductInstallator.ViewModel
 
         public string AsrEnginesCount
         {
-            get { return Get("MbaMrcpAsrEngines", "1"); }
+            get { return Variable("MbaMrcpAsrEngines", "1"); }
             set { Set("MbaMrcpAsrEngines", value, "AsrEnginesCount"); }
         }
 
         public string TtsEnginesCount
         {
-            get { return Get("MbaMrcpTtsEngines", "1"); }
+            get { return Variable("MbaMrcpTtsEngines", "1"); }
             set { Set("MbaMrcpTtsEngines", value, "TtsEnginesCount"); }
         }
 
         public bool InstallAsr
         {
-            get { return Get("MbaMrcpInstallAsr", "1") == "1"; }
+            get { return Variable("MbaMrcpInstallAsr", "1") == "1"; }
             set { Set("MbaMrcpInstallAsr", value ? "1" : "0", "InstallAsr"); }
         }
 
         public bool InstallTts
         {
-            get { return Get("MbaMrcpInstallTts", "1") == "1"; }
+            get { return Variable("MbaMrcpInstallTts", "1") == "1"; }
             set { Set("MbaMrcpInstallTts", value ? "1" : "0", "InstallTts"); }
         }
 
         public bool IsRussianProfile
         {
-            get { return Get("MbaMrcpProfile", "rus") == "rus"; }
+            get { return Variable("MbaMrcpProfile", "rus") == "rus"; }
             set { Set("MbaMrcpProfile", value ? "rus" : "eng", "IsRussianProfile"); }
-        }
-
-        private static string Get(string name, string defaultValue)
-        {
-            var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-            return variables.Contains(name) ? variables[name] : defaultValue;
         }
 
         private void Set(string name, string value, string property)

@@ -28,11 +28,5 @@ namespace ProductInstallator.ViewModel
                 NotifyPropertyChanged("NotInstallSql");
             }
         }
-
-        private static string Variable(string name)
-        {
-            var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-            return variables.Contains(name) ? variables[name] : string.Empty;
-        }
     }
 }

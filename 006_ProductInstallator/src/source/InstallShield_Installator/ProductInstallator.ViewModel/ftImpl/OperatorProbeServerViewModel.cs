@@ -15,20 +15,14 @@ namespace ProductInstallator.ViewModel
 
         public string ServerHost
         {
-            get { return Get("MbaOperatorProbeHost"); }
+            get { return Variable("MbaOperatorProbeHost"); }
             set { Set("MbaOperatorProbeHost", value, "ServerHost"); }
         }
 
         public string ServerPort
         {
-            get { return Get("MbaOperatorProbePort"); }
+            get { return Variable("MbaOperatorProbePort"); }
             set { Set("MbaOperatorProbePort", value, "ServerPort"); }
-        }
-
-        private static string Get(string name)
-        {
-            var variables = BAProcessor.Instance.Bootstrapper.Engine.StringVariables;
-            return variables.Contains(name) ? variables[name] : string.Empty;
         }
 
         private void Set(string name, string value, string property)
