@@ -19,8 +19,8 @@ namespace MikeRecorder
     {
         private static readonly ILog logger = LogManager.GetLogger(typeof(Mike));
         private readonly WaveInEvent waveIn;
+        private EventHandler<WaveInEventArgs> dataAvailable;
 
-        public event EventHandler<WaveInEventArgs> DataAvailable;
         public event EventHandler<StoppedEventArgs> RecordingStopped;
         public event EventHandler<int> MicrophonelevelChanged;
 
@@ -29,12 +29,36 @@ namespace MikeRecorder
             this.waveIn = waveIn;
             waveIn.DataAvailable += (sender, e) =>
             {
-                DataAvailable?.Invoke(this, e);
-                var buffer = new byte[e.BytesRecorded];
-                Array.Copy(e.Buffer, buffer, e.BytesRecorded);
-                MicrophonelevelChanged?.Invoke(this, LevelCalc.getSoundLevel(buffer));
+                var handler = dataAvailable;
+                if (handler != null)
+                {
+                    handler(this, e);
+                }
             };
-            waveIn.RecordingStopped += (sender, e) => RecordingStopped?.Invoke(this, e);
+            waveIn.RecordingStopped += (sender, e) =>
+            {
+                var handler = RecordingStopped;
+                if (handler != null)
+                {
+                    handler(this, e);
+                }
+            };
+        }
+
+        /// <summary>
+        /// Звук с микрофона. Когда отписывается последний слушатель, запись останавливается.
+        /// </summary>
+        public event EventHandler<WaveInEventArgs> DataAvailable
+        {
+            add { dataAvailable += value; }
+            remove
+            {
+                dataAvailable -= value;
+                if (dataAvailable == null)
+                {
+                    Dispose();
+                }
+            }
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using FenvoTix;
 using MikeRecorder;
 using SuperSocket.SocketBase.Config;
@@ -25,6 +26,18 @@ namespace Program.Tests
             return item;
         }
 
+        // The window's thread: what is posted to it waits until the test runs it.
+        private sealed class WindowThreadContext : SynchronizationContext
+        {
+            public readonly BlockingCollection<Action> Posted = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                Posted.Add(() => d(state));
+            }
+        }
+
+        // Started from a window's thread, the controller raises the client thread's events on it.
         [Fact]
         public void TheControllerConnectsStreamsTypesTheServersTextAndIsNotified()
         {
@@ -40,13 +53,17 @@ namespace Program.Tests
             controller.ConnectionState += (sender, state) => states.Add(state);
             controller.ServerNotification += (sender, text) => notes.Add(text);
             controller.MikeError += (sender, error) => mikeErrors.Add(error);
+            var window = new WindowThreadContext();
+            SynchronizationContext.SetSynchronizationContext(window);
             try
             {
                 controller.Start(new ClientConfig(), Hotkey.DoubleCtrl);
                 Assert.Equal(MikeErrorType.NoDevice, Take(mikeErrors));
                 Assert.Equal(Hotkey.None, controller.Hotkey);
                 Assert.Equal(AsrServerConnectionState.Connecting, Take(states));
+                Take(window.Posted)();
                 Assert.Equal(AsrServerConnectionState.Connected, Take(states));
+                Take(window.Posted)();
                 Assert.Equal(AsrServerConnectionState.Ready, Take(states));
 
                 controller.PrepareToStartAsr(IntPtr.Zero);
@@ -58,6 +75,7 @@ namespace Program.Tests
                 Assert.Equal("Новая тема", ProcessorTests.WindowText("Новая тема"));
 
                 DictationServerStarter.pool.NotifyShutdown("Сервер выключается");
+                Take(window.Posted)();
                 Assert.Equal("Сервер выключается", Take(notes));
             }
             finally

@@ -407,6 +407,8 @@ namespace DictationApp
 			//update gain
 			Settings.Default.Gain = (int)e.NewValue;
 			Settings.Default.Save();
+			// Усиление из окна настроек видно и на мониторе
+			ServiceManager.Instance.Gain = (int)e.NewValue;
 		}
 
 		private AsrServerConnectionState _prevState = AsrServerConnectionState.Idle;
@@ -503,6 +505,7 @@ namespace DictationApp
 					ControllerDestroying(this, EventArgs.Empty);
 				}
 				controller.Stop();
+				ServiceManager.Instance.Stop();
 				controller.ConnectionState -= controller_ConnectionState;
 				controller.GainChanged -= controller_GainChanged;
 				controller = null;

@@ -34,6 +34,7 @@ namespace WsClient
         private bool isStopByWindowChange;
         private IntPtr targetWindow;
         private volatile bool isReady;
+        private SynchronizationContext context;
 
         public event EventHandler<MikeErrorType> MikeError;
         public event EventHandler<string> ServerNotification;
@@ -75,9 +76,19 @@ namespace WsClient
             engine.EngineStateChanged += (sender, isPartial) => { };
         }
 
+        // События приходят в поток, который запустил контроллер (окно WinForms или WPF)
         private void Raise<T>(EventHandler<T> handler, T value)
         {
-            if (handler != null)
+            SynchronizationContext started = context;
+            if (handler == null)
+            {
+                return;
+            }
+            if (started != null && started != SynchronizationContext.Current)
+            {
+                started.Post(state => handler(this, value), null);
+            }
+            else
             {
                 handler(this, value);
             }
@@ -95,6 +106,7 @@ namespace WsClient
 
         public void Start(ClientConfig config, Hotkey hotkey)
         {
+            context = SynchronizationContext.Current;
             engine.Start();
             client.Init();
             Hotkey = hotkey;

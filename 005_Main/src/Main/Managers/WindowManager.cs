@@ -30,6 +30,7 @@ namespace Obtano.Service.Managers {
             var wnd = Find();
             if (wnd != ServiceManager.WindowHandle) {
               ServiceManager.ActiveWindowHandle = wnd;
+              m_prevForegroundWindow = wnd;
               if (ServiceManager.IsAttachingToWindow)
                 ServiceManager.Hide();
             }
@@ -104,6 +105,8 @@ namespace Obtano.Service.Managers {
         if (m_windowChanged != null)
           m_windowChanged();
         m_prevForegroundWindow = _hwnd;
+        // Окно, в котором работает пользователь: в него возвращается фокус (FocusActiveWindow)
+        ServiceManager.ActiveWindowHandle = _hwnd;
       }
       catch (Exception exc) {
         Log.Debug("ChangeForegroundWindowHandler", exc);

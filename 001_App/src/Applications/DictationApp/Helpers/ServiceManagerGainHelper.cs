@@ -122,6 +122,9 @@ namespace DictationApp.Helpers
             {
                 _mike.Gain = Convert.ToInt32(e.NewValue);
             } 
+            // Усиление с монитора сохраняется в настройках и передаётся контроллеру, как из окна настроек
+            SoundSettingsModel.Instance.Settings.Gain = newValue;
+            AppHelper.GetApplication().DictAppSettings = SoundSettingsModel.Instance.Settings.DeepCopy();
             _gainChangesByUser = false;
         }
 

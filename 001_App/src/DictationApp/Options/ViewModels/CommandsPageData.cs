@@ -72,9 +72,10 @@ namespace DictationApp.Options.ViewModels
             get { return AppHelper.GetController(); }
         }
 
+        // Парсер сравнивает фразу с речью в нижнем регистре
         private void Add()
         {
-            Apply(() => Controller.AddReplaceCommands(new ReplaceCommandFactory().Create(Pattern, Text, false)));
+            Apply(() => Controller.AddReplaceCommands(new ReplaceCommandFactory().Create(Pattern.ToLower(), Text, false)));
         }
 
         private void Change()
@@ -85,7 +86,7 @@ namespace DictationApp.Options.ViewModels
             }
             else
             {
-                Apply(() => Controller.ChangeReplaceCommand(SelectedCommand, new ReplaceCommandFactory().Create(Pattern, Text, false)));
+                Apply(() => Controller.ChangeReplaceCommand(SelectedCommand, new ReplaceCommandFactory().Create(Pattern.ToLower(), Text, false)));
             }
         }
 
