@@ -50,42 +50,68 @@ namespace AsrThemeStudy
         }
 
         /// <summary>
-        /// Текст писем указанных папок; обратный вызов, вернувший false, останавливает чтение (результат - false).
+        /// Текст писем указанных папок. Ошибка папки или письма передаётся onError: вернул true - чтение идёт дальше;
+        /// обратный вызов, вернувший false, останавливает чтение (результат - false).
         /// </summary>
         public bool ExtractTextFromMail(string login, string password, ImapSettings settings, IEnumerable<string> mailboxes,
             Func<string, int, bool> mailboxStarted, Func<int, string, string, bool> messageExtracted, Func<Exception, bool> onError)
         {
+            ImapClient client;
             try
             {
-                using (ImapClient client = Connect(login, password, settings, CancellationToken.None))
-                {
-                    foreach (string mailbox in mailboxes)
-                    {
-                        IMailFolder folder = client.GetFolder(mailbox);
-                        folder.Open(FolderAccess.ReadOnly);
-                        if (!mailboxStarted(mailbox, folder.Count))
-                        {
-                            return false;
-                        }
-                        for (int i = 0; i < folder.Count; i++)
-                        {
-                            MimeMessage message = folder.GetMessage(i);
-                            string text = message.TextBody ?? tags.Replace(message.HtmlBody ?? string.Empty, " ");
-                            if (!messageExtracted(i, text, mailbox))
-                            {
-                                return false;
-                            }
-                        }
-                        folder.Close();
-                    }
-                    client.Disconnect(true);
-                }
+                client = Connect(login, password, settings, CancellationToken.None);
             }
             catch (Exception e)
             {
                 logger.Warn("Cannot read mail", e);
-                onError(e);
-                return false;
+                return onError(e);
+            }
+            using (client)
+            {
+                foreach (string mailbox in mailboxes)
+                {
+                    IMailFolder folder;
+                    try
+                    {
+                        folder = client.GetFolder(mailbox);
+                        folder.Open(FolderAccess.ReadOnly);
+                    }
+                    catch (Exception e)
+                    {
+                        logger.Warn("Cannot open " + mailbox, e);
+                        if (!onError(e))
+                        {
+                            return false;
+                        }
+                        continue;
+                    }
+                    if (!mailboxStarted(mailbox, folder.Count))
+                    {
+                        return false;
+                    }
+                    for (int i = 0; i < folder.Count; i++)
+                    {
+                        MimeMessage message;
+                        try
+                        {
+                            message = folder.GetMessage(i);
+                        }
+                        catch (Exception e)
+                        {
+                            logger.Warn("Cannot read a message of " + mailbox, e);
+                            if (!onError(e))
+                            {
+                                return false;
+                            }
+                            continue;
+                        }
+                        string text = message.TextBody ?? tags.Replace(message.HtmlBody ?? string.Empty, " ");
+                        if (!messageExtracted(i, text, mailbox))
+                        {
+                            return false;
+                        }
+                    }
+                }
             }
             return true;
         }

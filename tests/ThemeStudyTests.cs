@@ -70,10 +70,70 @@ namespace Program.Tests
             var settings = new ImapSettings { Host = "127.0.0.1", Port = ServerTests.FreePort(), UseSsl = false };
             Assert.ThrowsAny<SocketException>(() => ImapMailReader.Instance.GetMailboxes("user", "secret", settings, CancellationToken.None));
             var errors = new List<Exception>();
-            Assert.False(ImapMailReader.Instance.ExtractTextFromMail("user", "secret", settings, new[] { "INBOX" }, (m, n) => true, (n, t, m) => true, e => { errors.Add(e); return true; }));
+            Assert.True(ImapMailReader.Instance.ExtractTextFromMail("user", "secret", settings, new[] { "INBOX" }, (m, n) => true, (n, t, m) => true, e => { errors.Add(e); return true; }));
             Assert.IsAssignableFrom<SocketException>(errors.Single());
+            Assert.False(ImapMailReader.Instance.ExtractTextFromMail("user", "secret", settings, new[] { "INBOX" }, (m, n) => true, (n, t, m) => true, e => false));
             Assert.True(settings.IsDefaultPort(143, false));
             Assert.False(settings.IsDefaultPort(143, true));
+        }
+
+        // An IMAP server on 127.0.0.1 with INBOX of two messages, the first of which cannot be fetched; no folder "Lost".
+        private static int MailServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                for (int connection = 0; connection < 2; connection++)
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (var reader = new StreamReader(client.GetStream()))
+                    using (var writer = new StreamWriter(client.GetStream()) { NewLine = "\r\n", AutoFlush = true })
+                    {
+                        writer.WriteLine("* OK ready");
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
+                        {
+                            string[] words = line.Split(' ');
+                            string tag = words[0], command = words[1].ToUpperInvariant(), last = words[words.Length - 1].Trim('"');
+                            if (command == "LIST" && last == "")
+                                writer.WriteLine("* LIST (\\Noselect) \"/\" \"\"");
+                            else if (command == "LIST" && last == "INBOX")
+                                writer.WriteLine("* LIST () \"/\" INBOX");
+                            else if (command == "EXAMINE")
+                                writer.WriteLine("* 2 EXISTS\r\n* OK [UIDVALIDITY 1] ok");
+                            else if (command == "FETCH" && words[2] == "1")
+                            {
+                                writer.WriteLine(tag + " NO cannot fetch");
+                                continue;
+                            }
+                            else if (command == "FETCH")
+                            {
+                                string message = "Subject: x\r\nContent-Type: text/plain; charset=utf-8\r\n\r\nболь в спине";
+                                writer.WriteLine("* 2 FETCH (BODY[] {" + System.Text.Encoding.UTF8.GetByteCount(message) + "}\r\n" + message + ")");
+                            }
+                            writer.WriteLine(tag + (command == "EXAMINE" ? " OK [READ-ONLY] done" : " OK done"));
+                        }
+                    }
+                }
+                listener.Stop();
+            }) { IsBackground = true }.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        // An error of one folder or message is skipped while onError says go on, and stops the reading when it says no.
+        [Fact]
+        public void MailIsReadPastTheFoldersAndMessagesThatFail()
+        {
+            var settings = new ImapSettings { Host = "127.0.0.1", Port = MailServer(), UseSsl = false };
+            var texts = new List<string>();
+            var errors = new List<Exception>();
+            Assert.True(ImapMailReader.Instance.ExtractTextFromMail("user", "secret", settings, new[] { "Lost", "INBOX" }, (m, n) => true,
+                (n, text, m) => { texts.Add(m + ": " + text.Trim()); return true; }, e => { errors.Add(e); return true; }));
+            Assert.Equal(new[] { "INBOX: боль в спине" }, texts);
+            Assert.Equal(2, errors.Count);
+            Assert.False(ImapMailReader.Instance.ExtractTextFromMail("user", "secret", settings, new[] { "Lost", "INBOX" }, (m, n) => true,
+                (n, text, m) => true, e => false));
         }
 
         private string BaseTheme()

@@ -133,7 +133,7 @@ namespace DictationApp
 					{
 						logger.Fatal(@"Protection failed - 4");
 						var archiveName = @"Информация о системе.zip";
-						MessageBox.Show(MessageBoxHelper.MessageBoxOwner, "Не удалось проверить лицензию. Скорее всего повреждены файлы приложения. Обратитесь в техническую поддержку: support@vendor.example. Логи приложения можно взять на рабочем столе, файл: " + archiveName, ResourcesForVersions.Title, MessageBoxButton.OK, MessageBoxImage.Error);
+						MessageBoxHelper.Show("Не удалось проверить лицензию. Скорее всего повреждены файлы приложения. Обратитесь в техническую поддержку: support@vendor.example. Логи приложения можно взять на рабочем столе, файл: " + archiveName, ResourcesForVersions.Title, MessageBoxButton.OK, MessageBoxImage.Error);
 						AboutDataHelper.Instance.SaveSystemInfo(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\" + archiveName);
 						Current.Shutdown();
 					}

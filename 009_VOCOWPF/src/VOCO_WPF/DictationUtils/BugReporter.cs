@@ -199,7 +199,7 @@ namespace DictationUtils
         /// </summary>
         private static void ShowStoppedByError()
         {
-            MessageBox.Show(MessageBoxHelper.MessageBoxOwner, string.Format(VocoProjectResources.Resources.AppStoppedByError, VocoProjectResources.ResourcesForVersions.Title), VocoProjectResources.Resources.ErrorTitle, System.Windows.MessageBoxButton.OK,
+            MessageBoxHelper.Show(string.Format(VocoProjectResources.Resources.AppStoppedByError, VocoProjectResources.ResourcesForVersions.Title), VocoProjectResources.Resources.ErrorTitle, System.Windows.MessageBoxButton.OK,
                    System.Windows.MessageBoxImage.Hand);
         }
 

@@ -5,15 +5,22 @@ namespace DictationUtils
     public static class MessageBoxHelper
     {
         /// <summary>
-        /// Владелец окон сообщений: у приложения в трее это его главное окно, если оно есть
+        /// Окно сообщения в потоке интерфейса: с владельцем - главным окном приложения, если оно есть, иначе без владельца
         /// </summary>
-        public static Window MessageBoxOwner
+        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
-            get
+            Application app = Application.Current;
+            if (app == null)
             {
-                Application app = Application.Current;
-                return app == null ? null : app.Dispatcher.Invoke(() => app.MainWindow);
+                return MessageBox.Show(text, caption, button, icon);
             }
+            return app.Dispatcher.Invoke(() =>
+            {
+                Window owner = app.MainWindow;
+                return owner == null
+                    ? MessageBox.Show(text, caption, button, icon)
+                    : MessageBox.Show(owner, text, caption, button, icon);
+            });
         }
     }
 }

@@ -48,7 +48,8 @@ namespace DictationUtils
         public ReportMsgType MsgType { get; private set; }
 
         /// <summary>
-        /// Показывает отчёт и отправляет его; false - отправить не удалось, отчёт остаётся до следующего запуска
+        /// Показывает отчёт и отправляет его; false - отправить не удалось, отчёт остаётся до следующего запуска.
+        /// Отчёт, от отправки которого пользователь отказался (Закрыть), не ошибка и больше не предлагается.
         /// </summary>
         public bool Process(ref bool autoReportMode)
         {
@@ -57,7 +58,7 @@ namespace DictationUtils
             ErrorMessage message = JsonConvert.DeserializeObject<ErrorMessage>(report, settings);
 
             var window = new BugReporterWindow(message.text, autoReportMode, token => Send(report, token));
-            bool failed = window.ShowDialog() == false;
+            bool failed = window.ShowDialog() == false && !window.IsCancelled;
             autoReportMode = window.AutoReportMode;
             if (!failed)
             {
