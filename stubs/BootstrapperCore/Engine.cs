@@ -55,6 +55,7 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
         private readonly List<Package> packages = new List<Package>();
         private readonly List<RelatedBundle> relatedBundles = new List<RelatedBundle>();
         private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        private LaunchAction plannedAction;
 
         public Engine(BootstrapperApplication application)
         {
@@ -62,6 +63,9 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
             StringVariables = new Variables<string>();
             NumericVariables = new Variables<long>();
             Messages = new List<string>();
+            // Burn's own variables: the bundle's version and whether it runs elevated
+            StringVariables["WixBundleVersion"] = "1.0.0.0";
+            StringVariables["WixBundleElevated"] = "0";
             new Thread(() => { foreach (Action step in work.GetConsumingEnumerable()) step(); }) { IsBackground = true }.Start();
         }
 
@@ -70,6 +74,9 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
 
         /// <summary>What the application logged through the engine</summary>
         public List<string> Messages { get; private set; }
+
+        /// <summary>This bundle is registered on the machine (the host's part): an applied install sets it, an applied uninstall clears it</summary>
+        public bool Installed { get; set; }
 
         /// <summary>The exit code given to Quit; null while running</summary>
         public int? ExitCode { get; private set; }
@@ -98,7 +105,7 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
         {
             work.Add(() =>
             {
-                application.OnDetectBegin(new DetectBeginEventArgs { Installed = packages.Any(p => p.State == PackageState.Present), PackageCount = packages.Count });
+                application.OnDetectBegin(new DetectBeginEventArgs { Installed = Installed, PackageCount = packages.Count });
                 foreach (RelatedBundle bundle in relatedBundles)
                 {
                     application.OnDetectRelatedBundle(new DetectRelatedBundleEventArgs { ProductCode = bundle.ProductCode, RelationType = bundle.Relation, Version = bundle.Version, Operation = bundle.Operation });
@@ -115,6 +122,7 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
         {
             work.Add(() =>
             {
+                plannedAction = action;
                 application.OnPlanBegin(new PlanBeginEventArgs { PackageCount = packages.Count });
                 foreach (Package package in packages)
                 {
@@ -165,6 +173,10 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
                     var complete = new ExecutePackageCompleteEventArgs { PackageId = package.Id };
                     application.OnExecutePackageComplete(complete);
                     cancelled = progress.Result == Result.Cancel || complete.Result == Result.Cancel;
+                }
+                if (!cancelled)
+                {
+                    Installed = plannedAction != LaunchAction.Uninstall;
                 }
                 // 1602: the user cancelled
                 application.OnApplyComplete(new ApplyCompleteEventArgs { Status = cancelled ? 1602 : 0 });

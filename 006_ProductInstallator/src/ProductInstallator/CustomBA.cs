@@ -76,6 +76,8 @@ namespace ProductInstallator
                             BootstrapperDispatcher.InvokeShutdown();
                         };
 
+                    // Страницы создаются в потоке приложения до Detect, как в мастере (InstallationViewModel)
+                    ControlsProcessor.Action installAction = ControlsProcessor.Instance.InstallAction;
                     this.Engine.Detect();
                     // start the install process.
                     Engine.Plan(Command.Action);

@@ -41,27 +41,11 @@ namespace RALMEFEN.Utils
         public void Warning(string format, params object[] args) { logger.WarnFormat(format, args); }
         public void Error(string format, params object[] args) { logger.ErrorFormat(format, args); }
 
-        /// <summary>Журнал, к сообщению которого приложено исключение: Log.Instance.Exception(e).Error("...").</summary>
+        /// <summary>Пишет исключение в журнал; пояснение к нему - следующим вызовом: Log.Instance.Exception(e).Error("...").</summary>
         public IMessageLogger Exception(Exception exception)
         {
-            return new ExceptionLogger(logger, exception);
-        }
-
-        private sealed class ExceptionLogger : IMessageLogger
-        {
-            private readonly ILog logger;
-            private readonly Exception exception;
-
-            public ExceptionLogger(ILog logger, Exception exception)
-            {
-                this.logger = logger;
-                this.exception = exception;
-            }
-
-            public void Debug(string format, params object[] args) { logger.Debug(string.Format(format, args), exception); }
-            public void Information(string format, params object[] args) { logger.Info(string.Format(format, args), exception); }
-            public void Warning(string format, params object[] args) { logger.Warn(string.Format(format, args), exception); }
-            public void Error(string format, params object[] args) { logger.Error(string.Format(format, args), exception); }
+            logger.Error(exception.Message, exception);
+            return this;
         }
     }
 }

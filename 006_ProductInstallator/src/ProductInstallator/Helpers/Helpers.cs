@@ -60,12 +60,12 @@ namespace ProductInstallator.Helpers
 
     public static class FileDialogManager
     {
-        /// <summary>Открывает файл (лицензию) в программе по умолчанию; false, если не удалось.</summary>
+        /// <summary>Показывает лицензию (RTF рядом с приложением установки) в окне WndLicense; false, если не удалось.</summary>
         public static bool OpenRtfFile(string path)
         {
             try
             {
-                Process.Start(path);
+                new Wnds.WndLicense(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), path)).ShowDialog();
                 return true;
             }
             catch (Exception e)

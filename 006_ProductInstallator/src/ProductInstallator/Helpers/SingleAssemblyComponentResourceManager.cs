@@ -21,10 +21,13 @@ namespace ProductInstallator.Helpers
         {
             this.baseName = baseName;
             this.assembly = assembly;
-            Instance = this;
         }
 
-        public static SingleAssemblyComponentResourceManager Instance { get; private set; }
+        /// <summary>Менеджер ресурсов Properties.Resources: создаётся при первом обращении к любому из них.</summary>
+        public static SingleAssemblyComponentResourceManager Instance
+        {
+            get { return (SingleAssemblyComponentResourceManager)Properties.Resources.ResourceManager; }
+        }
 
         /// <summary>Подставлять value вместо [key].</summary>
         public void setReplacePair(string key, string value)

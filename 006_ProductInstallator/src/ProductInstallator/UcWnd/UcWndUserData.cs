@@ -20,5 +20,11 @@ namespace ProductInstallator.UcWnd
 			AuthenticationViewModel cvm = new AuthenticationViewModel(_vm);
 		    this.DataContext = cvm;
 		}
+
+		// Пароль из PasswordBox не привязывается: передаём его модели при каждом изменении
+		private void OnPasswordChanged(object sender, RoutedEventArgs e)
+		{
+			((AuthenticationViewModel)this.DataContext).Password = passwordBox.Password;
+		}
 	}
 }

@@ -34,8 +34,8 @@ namespace ProductInstallator.ViewModel
         private string m_nextText = Properties.Resources.NextButton;
         private string m_cancelText = Properties.Resources.CancelButton;
         private string m_backText = Properties.Resources.BackButton;
-        private string m_modifyText = Properties.Resources.ModifyText;
-        private string m_uninstallText = Properties.Resources.RemoveText;
+        private string m_modifyText = Properties.Resources.BackButton;
+        private string m_uninstallText = Properties.Resources.BackButton;
         private DelegateCommand m_cancelCommand;
         private DelegateCommand m_nextCommand;
         private DelegateCommand m_backCommand;

@@ -12,6 +12,7 @@ namespace ProductInstallator.ViewModel
         {
             m_InstallationVM.NextText = Properties.Resources.FinishButton;
             m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.NextVisibility = System.Windows.Visibility.Visible;
         }
 
         public string Header
