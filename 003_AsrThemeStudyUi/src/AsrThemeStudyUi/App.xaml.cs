@@ -87,8 +87,6 @@ namespace AsrThemeStudyUi
             appInstanceChecker = new AppInstanceChecker(VocoProjectResources.Resources.LearningAppInternalName);
             appInstanceChecker.CheckAnotherInstance(VocoProjectResources.Resources.LearningAppInternalName);
 
-            SendBugReport(autoReportMode);
-
             var mydir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             logger.DebugFormat("App path = '{0}", mydir);
             Directory.SetCurrentDirectory(mydir);
@@ -100,6 +98,7 @@ namespace AsrThemeStudyUi
             AppContext = new AppContext(AsrSettings.GetConfig(), newThemesPath);
 
             MainWindow = new MainWindow();
+            SendBugReport(autoReportMode);
             MainWindow.Show();
 
             base.OnStartup(e);
