@@ -571,6 +571,12 @@ namespace ProductInstallator.Properties {
             }
         }
         
+        public static string EndParagraphFirstRemove {
+            get {
+                return ResourceManager.GetString("EndParagraphFirstRemove", resourceCulture);
+            }
+        }
+        
         public static string EndParagraphFirstSuccess {
             get {
                 return ResourceManager.GetString("EndParagraphFirstSuccess", resourceCulture);

@@ -28,7 +28,11 @@ namespace ProductInstallator.ViewModel
                 {
                     return Properties.Resources.EndParagraphFirstCancel;
                 }
-                return BAProcessor.Instance.InstallationStatus == 0 ? Properties.Resources.EndParagraphFirstSuccess : Properties.Resources.EndParagraphFirstFailure;
+                if (BAProcessor.Instance.InstallationStatus != 0)
+                {
+                    return Properties.Resources.EndParagraphFirstFailure;
+                }
+                return ControlsProcessor.Instance.InstallAction == ControlsProcessor.Action.Remove ? Properties.Resources.EndParagraphFirstRemove : Properties.Resources.EndParagraphFirstSuccess;
             }
         }
 
