@@ -50,6 +50,8 @@ namespace Program.Tests
             var states = new BlockingCollection<AsrServerConnectionState>();
             var notes = new BlockingCollection<string>();
             var mikeErrors = new BlockingCollection<MikeErrorType>();
+            var levels = new BlockingCollection<MessageMikeLevel.MikeLevel>();
+            controller.MikeLevelChanged += (sender, level) => levels.Add(level);
             controller.ConnectionState += (sender, state) => states.Add(state);
             controller.ServerNotification += (sender, text) => notes.Add(text);
             controller.MikeError += (sender, error) => mikeErrors.Add(error);
@@ -73,6 +75,11 @@ namespace Program.Tests
 
                 start.Key.SendText(MessageWrapper.serialize1(new MessageText("новая тема", stream.streamId, true, new List<AsrSdkWord>())));
                 Assert.Equal("Новая тема", ProcessorTests.WindowText("Новая тема"));
+
+                // Оценка громкости речи, как её шлёт AsrEngineImpl.sendMikeLevel
+                start.Key.SendText(MessageWrapper.serialize1(new MessageMikeLevel(MessageMikeLevel.MikeLevel.LoudSpeech)));
+                Take(window.Posted)();
+                Assert.Equal(MessageMikeLevel.MikeLevel.LoudSpeech, Take(levels));
 
                 DictationServerStarter.pool.NotifyShutdown("Сервер выключается");
                 Take(window.Posted)();

@@ -3,12 +3,14 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using AsrServer;
 using DictationUtils;
+using STC.SpeechRecognition;
 using SuperSocket.SocketBase.Config;
 using WebSocket4Net;
 using WsCommands;
@@ -161,6 +163,27 @@ namespace Program.Tests
 
             DictationServerStarter.pool.NotifyShutdown("Сервер выключается");
             Assert.Equal("Сервер выключается", client.Next<MessageForUser>(MessageWrapper.MessageType.FOR_USER).text);
+        }
+
+        // The engine's speech-level estimate with the thresholds of the server's config; a pause gives none.
+        [Fact]
+        public void SpeechIsTooLoudAtOnceAndTooQuietAfterASecondAndAPauseIsNotEstimated()
+        {
+            ServerSettings settings = Settings(1, false);
+            var quality = new SpeechQuality { dBLoudThreshold = settings.DBLoudThreshold, dBQuietThreshold = settings.DBQuietThreshold, InertiaToUp = settings.InertiaToUp, InertiaToDown = settings.InertiaToDown };
+            quality.Init();
+            short[] loud = Enumerable.Repeat((short)30000, 1600).ToArray();
+            Assert.Equal(InputQuality.TooLoud, quality.Calc(loud, SpeechState.Speech));
+            Assert.Equal(InputQuality.Null, quality.Calc(loud, SpeechState.Silence));
+
+            quality.Init();
+            short[] quiet = Enumerable.Repeat((short)300, 1600).ToArray();
+            Assert.Equal(InputQuality.Null, quality.Calc(quiet, SpeechState.Speech));
+            for (int block = 1; block < 20; block++)
+            {
+                quality.Calc(quiet, SpeechState.Speech);
+            }
+            Assert.Equal(InputQuality.TooQuiet, quality.Calc(quiet, SpeechState.Speech));
         }
 
         [Fact]

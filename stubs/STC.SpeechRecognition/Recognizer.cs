@@ -1,6 +1,7 @@
 // Plain stand-in for the vendor's speech recognizer (STC.SpeechRecognition), which cannot be had:
-// the members the ASR server calls. Its engine takes the sound and never has a result ready;
-// a grammar loads a theme folder that exists and refuses one that does not.
+// the members the ASR server calls. Its engine takes the sound, tells the speech state of the block it
+// processed last (Silence below -45 dB RMS, well under the server's quiet-speech threshold, else Speech)
+// and never has a result ready; a grammar loads a theme folder that exists and refuses one that does not.
 using System;
 using System.IO;
 
@@ -154,6 +155,7 @@ namespace STC.SpeechRecognition
         private int sampleRate;
         private int grammars;
         private bool streamStarted;
+        private SpeechState speechState = SpeechState.Silence;
 
         internal ASREngine(string profile)
         {
@@ -196,6 +198,18 @@ namespace STC.SpeechRecognition
             {
                 throw new InvalidOperationException("Stream is not started");
             }
+            double energy = 0;
+            foreach (short sample in samples)
+            {
+                energy += (double)sample * sample;
+            }
+            double rms = Math.Sqrt(energy / samples.Length);
+            speechState = 20 * Math.Log10(rms / 32768) < -45 ? SpeechState.Silence : SpeechState.Speech;
+        }
+
+        public SpeechState GetSpeechState()
+        {
+            return speechState;
         }
 
         public bool IsResultReadyToBeTaken(int grammarIndex)

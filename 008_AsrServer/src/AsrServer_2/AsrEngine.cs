@@ -39,6 +39,7 @@ namespace AsrServer
         readonly ProtectionData protectionData;
         volatile int stopToken = Int32.MinValue;
         readonly ISpeechQuality speechQuality = new SpeechQuality();
+        ASRSDK.InputQuality inputQuality = ASRSDK.InputQuality.Null;
         readonly Stopwatch noCpuResourcesTimer = new Stopwatch();
 
         public AsrEngineImpl(AsrSession session, int engineNumber, WrapPair wrapPair, ServerSettings serverSettings)
@@ -407,6 +408,14 @@ namespace AsrServer
             short[] doubleByteArray = new short[samples];
             Buffer.BlockCopy(byteArray, 0, doubleByteArray, 0, byteArray.Length);
             CurrentEnginesWrap.asrEngine.Process(doubleByteArray, ref score);
+            // Оценка громкости речи уходит клиенту, когда меняется; в паузе оценки нет
+            ASRSDK.SpeechState speechState = CurrentEnginesWrap.asrEngine.GetSpeechState();
+            ASRSDK.InputQuality quality = speechQuality.Calc(doubleByteArray, speechState);
+            if (speechState == ASRSDK.SpeechState.Speech && quality != inputQuality)
+            {
+                inputQuality = quality;
+                sendMikeLevel(quality);
+            }
 
             recorder.Put(byteArray);
         }
@@ -451,6 +460,7 @@ namespace AsrServer
                     logger.WarnFormat("ProcessMessageStream (2): was not stopped '{0}'", currentStreamId);
                 }
                 currentStreamId = msg.streamId;
+                speechQuality.Init();
                 sendMessageStream(true, msg.streamId);
             }
             else

@@ -373,6 +373,7 @@ namespace DictationApp
 
 			controller.MikeError += controller_MikeError;
 			controller.ServerNotification += controller_ServerNotification;
+			controller.MikeLevelChanged += controller_MikeLevelChanged;
 			ClientConfig clientConfig = new ClientConfig();
 			clientConfig.deviceName = WaveInEnumerator.Instance.GetNameByGuid(dictAppSettings.SelectedDevice);
 			clientConfig.gain = dictAppSettings.Gain;
@@ -407,8 +408,6 @@ namespace DictationApp
 			//update gain
 			Settings.Default.Gain = (int)e.NewValue;
 			Settings.Default.Save();
-			// Усиление из окна настроек видно и на мониторе
-			ServiceManager.Instance.Gain = (int)e.NewValue;
 		}
 
 		private AsrServerConnectionState _prevState = AsrServerConnectionState.Idle;
@@ -443,6 +442,13 @@ namespace DictationApp
 		text)
 		{
 			notifyIcon.ShowBalloonTip(VocoProjectResources.Resources.AttentionTitle, String.Format(VocoProjectResources.Resources.ServerIsDesconnected, text), BalloonIcon.Info);
+		}
+
+		// Оценка сервером громкости речи: предупреждение на мониторе и регулятор усиления
+		private void controller_MikeLevelChanged(object sender, WsCommands.MessageMikeLevel.MikeLevel e)
+		{
+			ServiceManager.Instance.Settings.SignalType = e == WsCommands.MessageMikeLevel.MikeLevel.QuietSpeech ? SignalType.Low
+				: e == WsCommands.MessageMikeLevel.MikeLevel.LoudSpeech ? SignalType.High : SignalType.Normal;
 		}
 
 		private void controller_MikeError(object sender, MikeErrorType e)

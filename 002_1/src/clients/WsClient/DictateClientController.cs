@@ -41,6 +41,7 @@ namespace WsClient
         public event EventHandler<ProtectionData> ProtectionDataNotification;
         public event EventHandler<AsrServerConnectionState> ConnectionState;
         public event EventHandler<ServicePropertyChangedEventArgs<double>> GainChanged;
+        public event EventHandler<MessageMikeLevel.MikeLevel> MikeLevelChanged;
 
         /// <param name="inputFile">Отладка: звук из wav-файла вместо микрофона, если не пусто</param>
         /// <param name="outputFile">Отладка: итоговый текст дописывается в файл, если не пусто</param>
@@ -70,6 +71,7 @@ namespace WsClient
             client.StreamReceived += (sender, msg) => engine.PutMessageStream(msg.streamId, msg.isStart);
             client.ShutdownNotificationReceived += (sender, msg) => Raise(ServerNotification, msg.text);
             client.ProtectionDataReceived += (sender, data) => Raise(ProtectionDataNotification, data);
+            client.MikeLevelReceived += (sender, msg) => Raise(MikeLevelChanged, msg.level);
             engine.StreamStartedStoppedChanged += (isStart, streamId, isSpelling) =>
                 client.SendStartStopStream(new MessageStream(isStart, streamId, isSpelling, false));
             engine.CommandStatusChanged += (name, status) => logger.DebugFormat("Command '{0}': {1}", name, status);
@@ -177,7 +179,7 @@ namespace WsClient
             }
         }
 
-        // ServiceManager (WPF) is touched only by the tray app, which turns this on
+        // ServiceManager (WPF) нужен только приложению в трее, которое это включает
         private void WatchWindowChange(bool watch)
         {
             if (watch)
@@ -286,7 +288,7 @@ namespace WsClient
             }
         }
 
-        // Debug: the input file is played as if spoken into the microphone, 100 ms at a time
+        // Отладка: файл проигрывается, как будто сказан в микрофон, по 100 мс
         private void ReadInputFile()
         {
             try

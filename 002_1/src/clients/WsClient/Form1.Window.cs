@@ -25,6 +25,7 @@ namespace WsClient
                 controller.ConnectionState += (s, state) => OnWindow(() => stateLabel.Text = "Состояние: " + state);
                 controller.ServerNotification += (s, text) => OnWindow(() => AddMessage("Сервер: " + text));
                 controller.MikeError += (s, error) => OnWindow(() => AddMessage("Микрофон: " + error));
+                controller.MikeLevelChanged += (s, level) => OnWindow(() => AddMessage("Уровень речи: " + level));
                 controller.Start(new ClientConfig(), Hotkey.DoubleCtrl);
                 AddMessage("Горячая клавиша: " + controller.Hotkey);
                 startButton.Text = "Отключить";

@@ -91,13 +91,21 @@ namespace DictationApp.Helpers
 
             var enumerator = WaveInEnumerator.Instance;
             _selectedDeviceId = enumerator.GetNumberByGuid(AppHelper.GetApplication().DictAppSettings.SelectedDevice);
-            if (_selectedDeviceId < 0) ServiceManager.Instance.Gain = 0;
+            if (_selectedDeviceId < 0) SetGainByTimer(0);
         }
 
         private void UpdateServiceManagerGain()
         {
             if (_mike == null || !AppHelper.IsControllerCreated) return;
-            ServiceManager.Instance.Gain = _mike.Gain;
+            SetGainByTimer(_mike.Gain);
+        }
+
+        // Усиление, выставленное самим помощником, а не пользователем, не сохраняется
+        private void SetGainByTimer(int gain)
+        {
+            _gainChangesByTimer = true;
+            ServiceManager.Instance.Gain = gain;
+            _gainChangesByTimer = false;
         }
 
         private static Dispatcher GetDispatcher()

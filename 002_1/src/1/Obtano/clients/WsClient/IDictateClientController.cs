@@ -51,6 +51,8 @@ namespace WsClient
 
     event EventHandler<ServicePropertyChangedEventArgs<double>> GainChanged;
 
+    event EventHandler<MessageMikeLevel.MikeLevel> MikeLevelChanged;
+
     void ChangeEngineState();
   }
 }
