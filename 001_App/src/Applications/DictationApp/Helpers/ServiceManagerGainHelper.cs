@@ -147,9 +147,7 @@ namespace DictationApp.Helpers
                 var currentGain = ServiceManager.Instance.Gain;
                 if (currentGain == _mike.Gain) return;
                 if (_gainChangesByUser) return;
-                _gainChangesByTimer = true;
-                ServiceManager.Instance.Gain = _mike.Gain;
-                _gainChangesByTimer = false;
+                SetGainByTimer(_mike.Gain);
             }));
         }
 
