@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using System.Windows.Threading;
 using DictationApp.Helpers;
 using DictationApp.Options.ViewModels;
 using DictationApp.Options.Views;
@@ -31,10 +32,18 @@ namespace DictationApp
         private Mike mike;
 
         private bool _isWatchStopped;
+        // Микрофон, который не открылся, открывается снова не сразу, а через паузу
+        private readonly DispatcherTimer updateTimer = new DispatcherTimer(DispatcherPriority.Normal, Application.Current.Dispatcher) { Interval = TimeSpan.FromSeconds(3) };
 
         private SoundSettingsModel(DictAppSettings dictAppSettings)
         {
             this.dictAppSettings = dictAppSettings;
+            updateTimer.Tick += (sender, args) =>
+            {
+                StopMike();
+                UpdateDevices();
+                StartMike();
+            };
             CreateDevices(dictAppSettings);
             CreateNewMike();
         }
@@ -287,7 +296,7 @@ namespace DictationApp
                                 }
                                 else if (isCurRemoved)
                                 {
-                                    SelectedDevice = CaptureDevices.FirstOrDefault(dev => dev.Id != SelectedDevice.Id);
+                                    SelectedDevice = CaptureDevices.FirstOrDefault(dev => removedDevices.All(removed => removed.Id != dev.Id));
                                 }
 
                                 foreach (var device in removedDevices)
@@ -355,12 +364,7 @@ namespace DictationApp
 
         private void InvokeUpdate()
         {
-            Application.Current.Dispatcher.BeginInvoke((Action) (() =>
-            {
-                StopMike();
-                UpdateDevices();
-                StartMike();
-            }));
+            updateTimer.Start();
         }
 
         private void mike_DataAvailable(object sender, WaveInEventArgs e)
@@ -373,6 +377,7 @@ namespace DictationApp
 
         public void StopMike()
         {
+            updateTimer.Stop();
             if (mike != null)
             {
                 try

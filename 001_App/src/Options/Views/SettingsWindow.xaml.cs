@@ -32,8 +32,8 @@ namespace DictationApp.Options.Views
         public SettingsWindow(SoundSettingsModel model)
         {                      
             SetValue(SettingsPropertyKey, new SettingsViewModel(model));
-            InitializeView();
             InitializeComponent();
+            InitializeView();
             InitializeCommands();
             AboutDataHelper.ResetUpdatesInfo();
 

@@ -302,12 +302,6 @@ namespace DictationApp
 		private void ReadDictAppSettings()
 		{
 			dictAppSettings = new DictAppSettings();
-			Version lastAppVersion = new Version();
-			Version.TryParse(Settings.Default.LastVersion, out lastAppVersion);
-			if (!AppUserData.instance.AppVersion.Equals(lastAppVersion))
-			{
-				VersionChanged();
-			}
 			dictAppSettings.AutoReportMode = Settings.Default.AutoReportMode;
 			dictAppSettings.SendingMode = Settings.Default.SendingMode; // enum
 			dictAppSettings.SelectedDevice =
@@ -316,6 +310,12 @@ namespace DictationApp
 				Settings.Default.ConnectedDevices ?? new List<Guid>(); // list of noise-tuned mikes
 			dictAppSettings.IsTrackMikeChanges = Settings.Default.IsTrackMikeChanges;
 			dictAppSettings.Gain = Settings.Default.Gain;
+			Version lastAppVersion = new Version();
+			Version.TryParse(Settings.Default.LastVersion, out lastAppVersion);
+			if (!AppUserData.instance.AppVersion.Equals(lastAppVersion))
+			{
+				VersionChanged();
+			}
 		}
 
 		private void VersionChanged()
@@ -406,6 +406,7 @@ namespace DictationApp
 		void controller_GainChanged(object sender, ServicePropertyChangedEventArgs<double> e)
 		{
 			//update gain
+			dictAppSettings.Gain = (int)e.NewValue;
 			Settings.Default.Gain = (int)e.NewValue;
 			Settings.Default.Save();
 		}

@@ -22,9 +22,17 @@ namespace DictationApp.Helpers
         private int _selectedDeviceId = -1;
         private bool _gainChangesByTimer;
         private bool _gainChangesByUser;
+        // Устройство, которое не открылось, открывается снова не сразу, а через паузу
+        private readonly DispatcherTimer _restartTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(3) };
 
         public ServiceManagerGainHelper()
         {
+            _restartTimer.Tick += delegate
+                                      {
+                                          StopMike();
+                                          GetDevice();
+                                          StartMike();
+                                      };
             App application = AppHelper.GetApplication();
             application.ControllerCreated += delegate
                                                  {
@@ -63,17 +71,13 @@ namespace DictationApp.Helpers
             {
                 Logger.Debug(exception);
                 StopMike();
-                GetDispatcher().BeginInvoke(new Action(() =>
-                {
-                    StopMike();
-                    GetDevice();
-                    StartMike();
-                }));
+                _restartTimer.Start();
             }
         }
 
         private void StopMike()
         {
+            _restartTimer.Stop();
             try
             {
                 if (_mike != null)

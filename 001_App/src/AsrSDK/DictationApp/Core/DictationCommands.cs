@@ -89,6 +89,7 @@ namespace DictationApp
             get
             {
                 bool executed = Mutex.TryOpenExisting(VocoProjectResources.Resources.LearningAppInternalName, System.Security.AccessControl.MutexRights.Synchronize, out Mutex mutex);
+                mutex?.Dispose();
                 return executed;
             }
         }

@@ -39,7 +39,7 @@ namespace DictationApp.Options.ViewModels
             InitializeHotKeys();
             
             _soundSettingsModel = soundSettingsModel;
-            Gain = _soundSettingsModel.Gain;
+            _gain = _soundSettingsModel.Gain;
             AutoReportMode = _soundSettingsModel.AutoReportMode;
 
             _selectedDevice = _soundSettingsModel.SelectedDevice;
@@ -271,6 +271,7 @@ namespace DictationApp.Options.ViewModels
         public void Cancel()
         {
             _soundSettingsModel.SelectedDevice = _selectedDevice;
+            _soundSettingsModel.Gain = _gain;
         }
 
     }

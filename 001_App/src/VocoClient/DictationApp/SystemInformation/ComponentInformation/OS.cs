@@ -14,11 +14,13 @@ namespace DictationApp.SystemInformation
 
 		internal override void LoadInfo()
 		{
-			var info =
-				from ManagementObject mo in new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get()
-				select mo.GetPropertyValue("Caption");
+			using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
+			using (var objects = searcher.Get())
 			try
 			{
+				var info =
+					from ManagementObject mo in objects
+					select mo.GetPropertyValue("Caption");
 				var os = info.FirstOrDefault();
 				Version = os != null ? os.ToString() : System.Environment.OSVersion.VersionString;
 			}
