@@ -22,6 +22,9 @@ namespace Program.Tests
         [DllImport("user32.dll")]
         internal static extern void stub_clear_text();
 
+        [DllImport("user32.dll")]
+        internal static extern void stub_block_input(int blocked);
+
         private static readonly string CommandsFile = HardcodedSettings.Instance.BaseAppFolder + "\\settings\\customized_commands.xml";
 
         private readonly Engine engine;
@@ -79,6 +82,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TextTheWindowRefusesIsDroppedAndTheNextIsTyped()
+        {
+            stub_block_input(1);
+            try
+            {
+                Say("заблокировано", true);
+                Thread.Sleep(300);
+            }
+            finally
+            {
+                stub_block_input(0);
+            }
+            Say("потом", true);
+            Assert.Equal(" потом", WindowText(" потом"));
+        }
+
+        [Fact]
         public void PunctuatorPlacesTheStopsOfTheWords()
         {
             engine.UsePunctuator = true;
@@ -124,6 +144,26 @@ namespace Program.Tests
             Assert.True(engine.AddReplaceCommands(factory.Create("моя почта", "me@example.ru", false)));
             Say("пишите на моя почта", true);
             Assert.Equal("Пишите на me@example.ru", WindowText("Пишите на me@example.ru"));
+        }
+
+        [Fact]
+        public void ACommandThatCannotBeAddedOrChangedLeavesTheCommandsAsTheyWere()
+        {
+            var factory = new ReplaceCommandFactory();
+            var parser = new ParserFactory().Create();
+            var broken = new UserCommand("почт[а", "x", true);
+            Assert.Equal("почт[а", broken.Pattern);
+            Assert.Equal("x", broken.Text);
+            Assert.ThrowsAny<ArgumentException>(() => parser.AddReplaceCommands(broken));
+            Assert.NotEmpty(parser.Process("моя почта"));
+
+            ReplaceCommand mail = factory.Create("моя почта", "me@example.ru", false);
+            Assert.True(parser.AddReplaceCommands(mail));
+            Assert.False(parser.ChangeReplaceCommand(mail, factory.Create("точка", "x", false)));
+            Assert.Equal("me@example.ru", parser.GetReplaceCommands().Single(c => c.Pattern == "моя почта").Text);
+            ReplaceCommand stop = parser.GetReplaceCommands().First(c => c.Pattern == "точка");
+            Assert.False(parser.ChangeReplaceCommand(stop, factory.Create("точечка", ".", false)));
+            Assert.DoesNotContain(parser.GetReplaceCommands(), c => c.Pattern == "точечка");
         }
 
         [Fact]

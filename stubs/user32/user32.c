@@ -24,9 +24,12 @@ typedef struct {
 
 static uint16_t text[65536];
 static int length;
+static int input_blocked;
 
 uint32_t SendInput(uint32_t count, const unsigned char *inputs, int size)
 {
+    if (input_blocked)
+        return 0;
     for (uint32_t i = 0; i < count; i++) {
         const INPUT_HEAD *in = (const INPUT_HEAD *)(inputs + (size_t)i * size);
         if (in->type != 1 || (in->ki.dwFlags & KEYEVENTF_KEYUP))
@@ -53,4 +56,10 @@ int stub_read_text(uint16_t *buffer, int max)
 void stub_clear_text(void)
 {
     length = 0;
+}
+
+/* The window refuses input (as one with higher rights does): SendInput then sends nothing. */
+void stub_block_input(int blocked)
+{
+    input_blocked = blocked;
 }

@@ -79,6 +79,8 @@ namespace UserCommands
             UserText = string.Empty;
             Name = string.Empty;
             IsRegex = isPatternRegexp;
+            Patterns = new List<string> { pattern };
+            Script = new List<ScriptItem> { new ScriptItem { Type = CommandType.text, Code = text } };
         }
 
         public string Pattern

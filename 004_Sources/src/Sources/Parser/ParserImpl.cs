@@ -200,6 +200,13 @@ namespace Processor
             }
 
             UserCommand newCommand = (UserCommand)cmd;
+            List<Regex> listRegexp = new List<Regex>();
+            foreach (var pattern in newCommand.Patterns)
+            {
+                var re = CreatePattern(pattern, cmd.IsRegex);
+                listRegexp.Add(re);
+            }
+
             if (ind == -1)
             {
                 allCommands.Add(newCommand);
@@ -207,13 +214,6 @@ namespace Processor
             else
             {
                 allCommands.Insert(ind, newCommand);
-            }
-
-            List<Regex> listRegexp = new List<Regex>();
-            foreach (var pattern in newCommand.Patterns)
-            {
-                var re = CreatePattern(pattern, cmd.IsRegex);
-                listRegexp.Add(re);
             }
             regexpList[newCommand] = listRegexp;
 
@@ -263,18 +263,28 @@ namespace Processor
                 return false;
             }
 
+            var index = allCommands.IndexOf((UserCommand)oldCmd);
             try
             {
-                var index = allCommands.IndexOf((UserCommand)oldCmd);
-                RemoveReplaceCommands(oldCmd);
-                AddReplaceCommands(newCmd, index, true);
+                if (!RemoveReplaceCommands(oldCmd))
+                {
+                    return false;
+                }
+                if (AddReplaceCommands(newCmd, index, true))
+                {
+                    return true;
+                }
             }
             catch (Exception)
             {
-                return false;
             }
 
-            return true;
+            // новая команда не добавлена: прежняя возвращается на своё место
+            if (index >= 0 && !allCommands.Contains((UserCommand)oldCmd))
+            {
+                AddReplaceCommands(oldCmd, index, true);
+            }
+            return false;
         }
 
         public ReplaceCommand UpdateSystemCommandText(ReplaceCommand cmd2update, string newText)

@@ -110,6 +110,12 @@ namespace Processor
             {
                 uint numberOfInputsTyped = Win32Api.SendInput((uint)list.Count, list.ToArray(), Marshal.SizeOf(typeof(Win32Api.Input)));
                 log.DebugFormat("Typed {0} of {1}", numberOfInputsTyped, list.Count);
+                if (numberOfInputsTyped == 0)
+                {
+                    // ввод заблокирован (например, окно с более высокими правами): текст не набран
+                    log.ErrorFormat("SendInput blocked, {0} inputs are not typed", list.Count);
+                    break;
+                }
                 list.RemoveRange(0, (int)numberOfInputsTyped);
             }
         }
