@@ -115,7 +115,11 @@ namespace Obtano.Service
 		/// </summary>
 		~ServiceManager()
 		{
-			Stop();
+			// Окна WPF принадлежат потоку диспетчера: служба останавливается там, а не в потоке финализатора
+			if (!m_dispatcher.HasShutdownStarted)
+			{
+				m_dispatcher.BeginInvoke(new Action(Stop));
+			}
 		}
 
 		#endregion
@@ -123,6 +127,7 @@ namespace Obtano.Service
 		#region Fields
 
 		private static ServiceManager m_instance;
+		private readonly System.Windows.Threading.Dispatcher m_dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 		private ServiceState m_state;
 		// Active window handle
 		private IntPtr m_activeWindowHandle;
@@ -391,7 +396,7 @@ namespace Obtano.Service
 				}
 				catch (Exception)
 				{
-					return false;
+					continue;
 				}
 			}
 
@@ -434,7 +439,8 @@ namespace Obtano.Service
 		internal void SetIsVisible(VisibleActionType _action)
 		{
 			bool isVisible = _action == VisibleActionType.Show;
-			if (State == ServiceState.Started)
+			// Скрыть монитор можно и в остановленной службе: Stop скрывает его уже после смены состояния
+			if (State == ServiceState.Started || !isVisible)
 			{
 				MonitorManager.Instance.IsWorking = isVisible;
 

@@ -140,7 +140,8 @@ namespace Obtano.Service.Managers {
           }
         }
 
-        if (Handled) return IntPtr.Zero;
+        // ненулевой результат не пропускает клавишу дальше, в активное окно
+        if (Handled) return new IntPtr(1);
         else return CallNextHookEx(_hookPtr, nCode, wParam, ref lParam);
       }
       catch { return IntPtr.Zero; }

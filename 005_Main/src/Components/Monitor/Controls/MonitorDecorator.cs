@@ -84,9 +84,9 @@ namespace Obtano.Service.Components.Monitor.Controls
         {
             // render shadow first
 
-            var innerBounds = new Rect(5, 5, RenderSize.Width - 10, RenderSize.Height - 10);
-            var middleBounds = new Rect(innerBounds.Left + 4, innerBounds.Left + 4, innerBounds.Width - 8,
-                                        innerBounds.Height - 8);
+            var innerBounds = new Rect(5, 5, Math.Max(0, RenderSize.Width - 10), Math.Max(0, RenderSize.Height - 10));
+            var middleBounds = new Rect(innerBounds.Left + 4, innerBounds.Left + 4, Math.Max(0, innerBounds.Width - 8),
+                                        Math.Max(0, innerBounds.Height - 8));
 
             var bounds = innerBounds;
             DrawShadow(context, bounds, 0.30);

@@ -85,6 +85,8 @@ namespace Obtano.Service.Components.Messages.ViewModels {
         uc.ViewModel.View.HideCompleted += hiddenEventHandler;
         uc.ViewModel.View.Hide();
       }
+      else
+        _removingMessage = null;
     }
 
     /// <summary>
