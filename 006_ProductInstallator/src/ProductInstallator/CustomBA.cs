@@ -60,7 +60,7 @@ namespace ProductInstallator
                 Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Command cmd = Command;
                 foreach (string s in cmd.GetCommandLineArgs())
                 {
-                    string[] q = s.Split('=');
+                    string[] q = s.Split(new[] { '=' }, 2);
                     if (q.Length > 1)
                         this.Engine.StringVariables[q[0]] = q[1];
                 }
@@ -70,9 +70,11 @@ namespace ProductInstallator
                     BAProcessor.Instance.SetBA(this, BootstrapperDispatcher);
                     Logger.InitializeLog4NetLogging(new BAProcessorWrapper());
 
+                    int applyStatus = 0;
                     ApplyComplete +=
                         (sender, e) =>
                         {
+                            applyStatus = e.Status;
                             BootstrapperDispatcher.InvokeShutdown();
                         };
 
@@ -83,7 +85,8 @@ namespace ProductInstallator
                     Engine.Plan(Command.Action);
                     //initiate the UX thread
                     Dispatcher.Run();
-                    Engine.Quit(0);
+                    // код выхода тихой установки - результат Apply: ошибка или отмена не выдаются за успех
+                    Engine.Quit(applyStatus);
                 }
                 else
                 {

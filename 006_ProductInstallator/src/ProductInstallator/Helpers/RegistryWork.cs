@@ -46,10 +46,12 @@ namespace ProductInstallator.Helpers
             {
                 try
                 {
-                    RegistryKey localRk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                    RegistryKey rk = localRk.OpenSubKey(_productPath);
-                    if (rk != null)
-                        _retValue = Convert.ToString(rk.GetValue(_paramID));
+                    using (RegistryKey localRk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                    using (RegistryKey rk = localRk.OpenSubKey(_productPath))
+                    {
+                        if (rk != null)
+                            _retValue = Convert.ToString(rk.GetValue(_paramID));
+                    }
                 }
                 catch (Exception _ex)
                 {
@@ -76,13 +78,17 @@ namespace ProductInstallator.Helpers
                 RegistryKey rk = Registry.LocalMachine.OpenSubKey(_productPath, true);
                 if (rk == null)
                 {
-                    rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).CreateSubKey(_productPath);
+                    using (RegistryKey localRk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                        rk = localRk.CreateSubKey(_productPath);
                 }
-                if (rk != null)
+                using (rk)
                 {
-                    rk.SetValue(_paramID, _value);
-                    Log.Instance.Debug("RegistryWork SetValue() True {0} | {1} = {2}", _productPath, _paramID, _value);
-                    return true;
+                    if (rk != null)
+                    {
+                        rk.SetValue(_paramID, _value);
+                        Log.Instance.Debug("RegistryWork SetValue() True {0} | {1} = {2}", _productPath, _paramID, _value);
+                        return true;
+                    }
                 }
             }
             catch (Exception _ex)
@@ -99,15 +105,17 @@ namespace ProductInstallator.Helpers
         {
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey(Properties.Settings.Default.ServicePipeTimeOutPath, true);
-                if (rk != null)
+                using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(Properties.Settings.Default.ServicePipeTimeOutPath, true))
                 {
-                    rk.SetValue("ServicesPipeTimeout", timeOutMs, RegistryValueKind.DWord);
-                    return true;
-                }
-                else
-                {
-                    Log.Instance.Error("RegistryWork SetServiceTimeOut(int value) Cound not found key {0}", Properties.Settings.Default.ServicePipeTimeOutPath);
+                    if (rk != null)
+                    {
+                        rk.SetValue("ServicesPipeTimeout", timeOutMs, RegistryValueKind.DWord);
+                        return true;
+                    }
+                    else
+                    {
+                        Log.Instance.Error("RegistryWork SetServiceTimeOut(int value) Cound not found key {0}", Properties.Settings.Default.ServicePipeTimeOutPath);
+                    }
                 }
             }
             catch (Exception _ex)

@@ -57,12 +57,12 @@ namespace ProductInstallator.ViewModel
             this.m_InstallationVM.DoBack += this.m_InstallationVM_DoBack;
             ControlsProcessor.Instance.PropertyChanged += this.IsUninstall_PropertyChanged;
 
+            packageSize = BAProcessor.Instance.GetPackageSize();
+            cacheSize = BAProcessor.Instance.GetCacheSize();
+
             CheckNextActivity();
 
             LicenseNotAcceptedMessageVisibility = System.Windows.Visibility.Hidden;
-
-            packageSize = BAProcessor.Instance.GetPackageSize();
-            cacheSize = BAProcessor.Instance.GetCacheSize();
 
             NotEnoughSpaceMessageVisibility = System.Windows.Visibility.Hidden;
 
@@ -141,16 +141,15 @@ namespace ProductInstallator.ViewModel
 
         private bool AsrInstalled()
         {
-            RegistryKey key64 = AsrInstalledView(RegistryView.Registry64);
-            RegistryKey key32 = AsrInstalledView(RegistryView.Registry32);
-
-            return key64 != null || key32 != null;
+            using (RegistryKey key64 = AsrInstalledView(RegistryView.Registry64))
+            using (RegistryKey key32 = AsrInstalledView(RegistryView.Registry32))
+                return key64 != null || key32 != null;
         }
 
         private RegistryKey AsrInstalledView(RegistryView regView)
         {
-            RegistryKey localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, regView);
-            return localMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\RalmefenAsrArchive");
+            using (RegistryKey localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, regView))
+                return localMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\RalmefenAsrArchive");
         }
                 
         public string First
@@ -301,7 +300,7 @@ namespace ProductInstallator.ViewModel
         {
             get
             {
-                return string.Equals(Path.GetPathRoot(InstallPath),
+                return !string.IsNullOrEmpty(InstallPath) && string.Equals(Path.GetPathRoot(InstallPath),
                     Path.GetPathRoot(Environment.SystemDirectory),
                     StringComparison.OrdinalIgnoreCase);
             }
@@ -464,7 +463,7 @@ namespace ProductInstallator.ViewModel
 
                 #region InvalidPathCheck
                 if (System.Text.RegularExpressions.Regex.IsMatch(installPath, @"\p{IsCyrillic}") ||
-                    System.Text.RegularExpressions.Regex.IsMatch(installPath, @"[^a-zA-Z0-9'~\\.&@:?!()$#-^ ]"))
+                    System.Text.RegularExpressions.Regex.IsMatch(installPath, @"[^a-zA-Z0-9'~\\.&@:?!()$#\-^ ]"))
                 {
                     if (BAProcessor.Instance.Bootstrapper.Engine.StringVariables.Contains("MbaDisallowCyrrilicPath")
                         && BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaDisallowCyrrilicPath"].ToLower().Equals("true"))
@@ -737,7 +736,15 @@ namespace ProductInstallator.ViewModel
             var systemVolumeAvailableSpace = new DriveInfo(Path.GetPathRoot(Environment.SystemDirectory)).AvailableFreeSpace;
             var cacheVolumeEnoughSpace = CacheSize * 2 < systemVolumeAvailableSpace;
 
-            var installVolumeAvailableSpace = new DriveInfo(Path.GetPathRoot(InstallPath)).AvailableFreeSpace;
+            var installVolumeAvailableSpace = long.MaxValue;
+            try
+            {
+                installVolumeAvailableSpace = new DriveInfo(Path.GetPathRoot(InstallPath)).AvailableFreeSpace;
+            }
+            catch (ArgumentException)
+            {
+                // путь не задан (удаление) или ведёт в сетевую папку: места на его томе не узнать, оно не проверяется
+            }
             var productVolumeEnoughSpace = PackageSize < installVolumeAvailableSpace;
 
             if(IsInstallingOnSystemVolume)

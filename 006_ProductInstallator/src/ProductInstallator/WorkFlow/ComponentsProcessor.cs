@@ -214,7 +214,7 @@ namespace ProductInstallator.WorkFlow
         public bool AddToRequiredList(string _id)
         {
             Component cmp = m_requiredComponents.ToLookup(x => x.ComponentID)[_id].FirstOrDefault();
-            if (cmp == null)
+            if (cmp == null && this[_id] != null)
                 m_requiredComponents.Add(this[_id]);
 
             Log.Instance.Debug("ComponentsProcessor.AddToRequiredList(): Component {0} added to required list.", _id);

@@ -871,6 +871,12 @@ namespace ProductInstallator.Properties {
             }
         }
         
+        public static string LogOnApplyError {
+            get {
+                return ResourceManager.GetString("LogOnApplyError", resourceCulture);
+            }
+        }
+        
         public static string LogOnError {
             get {
                 return ResourceManager.GetString("LogOnError", resourceCulture);

@@ -34,8 +34,8 @@ namespace ProductInstallator.ViewModel
         private string m_nextText = Properties.Resources.NextButton;
         private string m_cancelText = Properties.Resources.CancelButton;
         private string m_backText = Properties.Resources.BackButton;
-        private string m_modifyText = Properties.Resources.BackButton;
-        private string m_uninstallText = Properties.Resources.BackButton;
+        private string m_modifyText = Properties.Resources.Modify;
+        private string m_uninstallText = Properties.Resources.Remove;
         private DelegateCommand m_cancelCommand;
         private DelegateCommand m_nextCommand;
         private DelegateCommand m_backCommand;
@@ -236,8 +236,11 @@ namespace ProductInstallator.ViewModel
             Localization.Instance.SetCulture();
             MainTitle = Properties.Resources.Installation;
             ControlsProcessor.Action installAction = ControlsProcessor.Instance.InstallAction;
-            _bootstrapper.Engine.Detect();
-            BAProcessor.detectComplete.WaitOne();
+            if (_bootstrapper != null)
+            {
+                _bootstrapper.Engine.Detect();
+                BAProcessor.detectComplete.WaitOne();
+            }
             if (BAProcessor.Instance.Bootstrapper != null)
             {
                 BAProcessor.Instance.OnSendMessage += Instance_OnSendMessage;
@@ -358,6 +361,7 @@ namespace ProductInstallator.ViewModel
             if (ControlsProcessor.Instance.WndOrderNumber == WndOrderEnum.Last)
             {
                 OnRequestClose();
+                return;
             }
             UpdateInterface(ControlsProcessor.Instance.GetNext());
         }

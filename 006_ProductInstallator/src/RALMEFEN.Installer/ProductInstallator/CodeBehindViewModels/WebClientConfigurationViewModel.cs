@@ -51,7 +51,7 @@ namespace ProductInstallator.ViewModel
             {
                 reportingServiceUrl = value;
                 NotifyPropertyChanged("ReportingServiceUrl");
-                CheckNextActivity(ReportingServiceUrl);
+                CheckNextActivity(ServerHost);
             }
         }
 
@@ -91,7 +91,7 @@ namespace ProductInstallator.ViewModel
             if (ProductInstallator.WorkFlow.BAProcessor.Instance.Bootstrapper.Engine.StringVariables.Contains(msiProperty))
             {
                 ReportingServiceUrl = ProductInstallator.WorkFlow.BAProcessor.Instance.Bootstrapper.Engine.StringVariables[msiProperty];
-                CheckNextActivity(ReportingServiceUrl);
+                CheckNextActivity(ServerHost);
             }
         }
 

@@ -33,7 +33,8 @@ namespace ProductInstallator.Wnds
             richTextBox1.AddHandler(Hyperlink.RequestNavigateEvent, new RequestNavigateEventHandler(HandleHyperlinkClick));
             m_LicensePath = licensePath;
             richTextBox1.SelectAll();
-            richTextBox1.Selection.Load(new FileStream(m_LicensePath, FileMode.Open), DataFormats.Rtf);
+            using (var licenseStream = new FileStream(m_LicensePath, FileMode.Open, FileAccess.Read))
+                richTextBox1.Selection.Load(licenseStream, DataFormats.Rtf);
         }
 
 
@@ -74,6 +75,7 @@ namespace ProductInstallator.Wnds
             MemoryStream s = new MemoryStream();
             TextRange source = new TextRange(document.ContentStart, document.ContentEnd);
             source.Save(s, DataFormats.Xaml);
+            s.Position = 0;
             FlowDocument documentCopy = new FlowDocument();
             TextRange dest = new TextRange(documentCopy.ContentStart, documentCopy.ContentEnd);
             dest.Load(s, DataFormats.Xaml);

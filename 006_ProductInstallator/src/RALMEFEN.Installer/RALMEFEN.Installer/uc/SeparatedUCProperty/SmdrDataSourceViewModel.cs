@@ -17,19 +17,16 @@ namespace ProductInstallator.ViewModel
             }
             set
             {
-                if (!string.IsNullOrEmpty(value))
-                {
-                    m_InstallationVM.IsNexEnabled = true;
-                    BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaDataSource"] = value;
-                    NotifyPropertyChanged("DataSource");
-                }
+                m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(value);
+                BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaDataSource"] = value;
+                NotifyPropertyChanged("DataSource");
             }
         }
 
         public SmdrDataSourceViewModel(InstallationViewModel _instVM)
             : base(_instVM)
         {
-            m_InstallationVM.IsNexEnabled = false;
+            m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(DataSource);
         }
     }
 }

@@ -64,8 +64,13 @@ namespace ProductInstallator.ViewModel
                     return false;
                 }
                 bool applied = UseSystemLogin ? BAProcessor.Instance.ApplyCredentials() : BAProcessor.Instance.ApplyCredentials(UserLogin, Password ?? string.Empty);
+                if (!applied)
+                {
+                    ErrorText = Properties.Resources.LogOnApplyError;
+                    return false;
+                }
                 Unsubscribe();
-                return applied;
+                return true;
             }
             catch (Exception ex)
             {

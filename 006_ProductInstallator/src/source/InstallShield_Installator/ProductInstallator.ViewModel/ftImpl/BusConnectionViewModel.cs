@@ -83,10 +83,10 @@ namespace ProductInstallator.ViewModel
                 string[] ui = userInfo.Split(':');
                 if ((ui.Length <= 2))
                 {
-                    Username = ui[0];
+                    Username = Uri.UnescapeDataString(ui[0]);
                     if(ui.Length == 2)
                     {
-                        Password = ui[1];
+                        Password = Uri.UnescapeDataString(ui[1]);
                     }
                 }
             }
@@ -100,7 +100,7 @@ namespace ProductInstallator.ViewModel
         {
             try
             {
-                String busConnectionString = "amqp://" + Username + ":" + Password + "@" + Hostname + "/";
+                String busConnectionString = "amqp://" + Uri.EscapeDataString(Username) + ":" + Uri.EscapeDataString(Password) + "@" + Hostname + "/";
                 Log.Instance.Information("BusConnectionViewModel.m_InstallationVM_DoNext(): MbaBusConnection = {0}",
                         "amqp://" + Username + ":***@" + Hostname + "/");
 

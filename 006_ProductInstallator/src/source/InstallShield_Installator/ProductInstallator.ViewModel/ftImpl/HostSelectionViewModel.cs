@@ -81,12 +81,17 @@ namespace ProductInstallator.ViewModel
                 CheckNextActivity();
             }
 
+            ScreenRecording = true;
             if (BAProcessor.Instance.Bootstrapper.Engine.StringVariables.Contains("MbaAccessFunction"))
             {
                 string accessFunc = BAProcessor.Instance.Bootstrapper.Engine.FormatString(BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaAccessFunction"]);
+                // биты функции доступа, как их собирает Next: 1 - запись экрана, 2 - запись действий оператора
+                int access;
+                int.TryParse(accessFunc, out access);
+                OperatorActRecording = (access & 2) != 0;
+                ScreenRecording = (access & 1) != 0;
                 CheckNextActivity();
             }
-            ScreenRecording = true;
         }
 
         #endregion ctors

@@ -67,12 +67,14 @@ namespace ProductInstallator.ViewModel
         #region Private methods
         private void BrowseFolder()
         {
-            FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
-            folderBrowserDialog.SelectedPath = StoragePath;
-
-            if (folderBrowserDialog.ShowDialog().Equals(DialogResult.OK) == true)
+            using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
             {
-                StoragePath = folderBrowserDialog.SelectedPath;
+                folderBrowserDialog.SelectedPath = StoragePath;
+
+                if (folderBrowserDialog.ShowDialog().Equals(DialogResult.OK) == true)
+                {
+                    StoragePath = folderBrowserDialog.SelectedPath;
+                }
             }
         }
 
