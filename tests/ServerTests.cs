@@ -244,6 +244,14 @@ namespace Program.Tests
             Assert.Equal(settings.UserTheme, new Grammar(settings).GetGrammar().Theme);
             settings.UserTheme = dir + "none";
             Assert.Equal(settings.Theme, new Grammar(settings).GetGrammar().Theme);
+
+            // a theme that fails to load is not handed to the next client: each one tries again
+            ServerSettings dynamicSettings = Settings(1, true);
+            var shared = new Grammar(dynamicSettings);
+            shared.ReleaseGrammar(shared.GetGrammar());
+            Directory.Delete(dynamicSettings.Theme);
+            Assert.ThrowsAny<Exception>(() => shared.GetGrammar());
+            Assert.ThrowsAny<Exception>(() => shared.GetGrammar());
         }
 
         private sealed class RecordingSession : AsrSession
@@ -285,6 +293,17 @@ namespace Program.Tests
 
                 var recorder = new Recorder(new RecordingSession(sender), data, "user-1", "test", true);
                 recorder.Start();
+
+                // sending turned off during a recording drops it; turned on again, the next recording is made
+                recorder.Put(true);
+                for (int i = 0; i < 100 && Directory.GetFiles(data).Length == 0; i++)
+                {
+                    Thread.Sleep(20);
+                }
+                recorder.SendingMode = false;
+                Assert.Empty(Directory.GetFiles(data));
+                recorder.SendingMode = true;
+
                 recorder.Put(true);
                 recorder.Put(new byte[3200]);
                 recorder.Put("привет мир\n");

@@ -68,27 +68,36 @@ namespace AsrServer
             asrGrammarWrap = factory.CreateASRGrammar(Environment.ExpandEnvironmentVariables(settings.Profile), 
                                                       HardcodedSettings.DEFAULT_SAMPLE_RATE);
             logger.DebugFormat("Grammar object created");
-            if (settings.UserTheme.Equals(string.Empty))
+            try
             {
-                asrGrammarWrap.Load(Environment.ExpandEnvironmentVariables(settings.Theme));
-                logger.InfoFormat("Grammar loaded");
-            }
-            else
-            {
-                try
+                if (settings.UserTheme.Equals(string.Empty))
                 {
-                    logger.InfoFormat("Loading user's theme '{0}'...", settings.UserTheme);
-                    asrGrammarWrap.Load(Environment.ExpandEnvironmentVariables(settings.UserTheme));
-                    logger.InfoFormat("Users's theme loaded");
-                }
-                catch (Exception e)
-                {
-                    logger.Error("Cannot load user's theme", e);
-                    BugReporter.Instance.JustReport(e);
-                    logger.InfoFormat("Loading system's theme...");
                     asrGrammarWrap.Load(Environment.ExpandEnvironmentVariables(settings.Theme));
                     logger.InfoFormat("Grammar loaded");
                 }
+                else
+                {
+                    try
+                    {
+                        logger.InfoFormat("Loading user's theme '{0}'...", settings.UserTheme);
+                        asrGrammarWrap.Load(Environment.ExpandEnvironmentVariables(settings.UserTheme));
+                        logger.InfoFormat("Users's theme loaded");
+                    }
+                    catch (Exception e)
+                    {
+                        logger.Error("Cannot load user's theme", e);
+                        BugReporter.Instance.JustReport(e);
+                        logger.InfoFormat("Loading system's theme...");
+                        asrGrammarWrap.Load(Environment.ExpandEnvironmentVariables(settings.Theme));
+                        logger.InfoFormat("Grammar loaded");
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // незагруженная грамматика не остаётся для следующих клиентов: её создадут заново
+                DeleteGrammar();
+                throw;
             }
         }
 

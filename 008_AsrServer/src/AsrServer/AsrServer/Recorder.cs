@@ -111,6 +111,11 @@ namespace AsrServer
         /// Client session used to send the recorded files.
         /// </summary>
         private readonly AsrSession session;
+
+        /// <summary>
+        /// Writers are used by REC thread and closed by SendingMode from a caller thread
+        /// </summary>
+        private readonly object writersLock = new object();
         
         /// <summary>
         /// Recorder collects audio and text data
@@ -152,12 +157,16 @@ namespace AsrServer
             {
                 if (canBeTurnedOn)
                 {
-                    if (turnedOn && !value && isRecordingStarted)
+                    lock (writersLock)
                     {
-                        CloseWriters();
-                        DeleteWriteFiles();
+                        if (turnedOn && !value && isRecordingStarted)
+                        {
+                            CloseWriters();
+                            DeleteWriteFiles();
+                            isRecordingStarted = false;
+                        }
+                        turnedOn = value;
                     }
-                    turnedOn = value;
                 }
             }
         }
@@ -203,43 +212,46 @@ namespace AsrServer
                 while (true)
                 {
                     object msg = queue.Take();
-                    if (msg != null)
+                    lock (writersLock)
                     {
-                        if (msg is byte[])
+                        if (msg != null)
                         {
-                            var bytes = (byte[]) msg;
-                            if (isRecordingStarted)
+                            if (msg is byte[])
                             {
-                                if (!isDiskFull)
+                                var bytes = (byte[]) msg;
+                                if (isRecordingStarted)
                                 {
-                                    if (writtenSoundBytes < MAX_FILE_SIZE)
+                                    if (!isDiskFull)
                                     {
-                                        waveFileWriter.Write(bytes, 0, bytes.Length);
-                                        writtenSoundBytes += bytes.Length;
+                                        if (writtenSoundBytes < MAX_FILE_SIZE)
+                                        {
+                                            waveFileWriter.Write(bytes, 0, bytes.Length);
+                                            writtenSoundBytes += bytes.Length;
+                                        }
                                     }
                                 }
                             }
-                        }
-                        else if (msg is string)
-                        {
-                            var newText = (string)msg;
-                            if (isRecordingStarted)
+                            else if (msg is string)
                             {
-                                if (!isDiskFull)
+                                var newText = (string)msg;
+                                if (isRecordingStarted)
                                 {
-                                    textWriter.Write(newText);
-                                    writtenTextBytes += newText.Length;
+                                    if (!isDiskFull)
+                                    {
+                                        textWriter.Write(newText);
+                                        writtenTextBytes += newText.Length;
+                                    }
                                 }
                             }
-                        }
-                        else if (msg is bool)
-                        {
-                            var isStarted = (bool) msg;
-                            ProcessStartStop(isStarted);
-                        }
-                        else
-                        {
-                            throw new ApplicationException("Wrong type " + msg.GetType());
+                            else if (msg is bool)
+                            {
+                                var isStarted = (bool) msg;
+                                ProcessStartStop(isStarted);
+                            }
+                            else
+                            {
+                                throw new ApplicationException("Wrong type " + msg.GetType());
+                            }
                         }
                     }
                 }
@@ -264,7 +276,10 @@ namespace AsrServer
                 try
                 {
                     // make sure files are closed correctly
-                    ProcessStartStop(false);
+                    lock (writersLock)
+                    {
+                        ProcessStartStop(false);
+                    }
                 }
                 catch (Exception e)
                 {
