@@ -119,6 +119,7 @@ namespace WsClient
 
         public void Stop()
         {
+            IsStopByWindowChange = false;
             StopAsr();
             hotkeyHook.Dispose();
             CloseSound();
@@ -149,6 +150,11 @@ namespace WsClient
                 if ((mike == null && fileReader == null) || old.deviceName != value.deviceName)
                 {
                     OpenSound();
+                    // другой микрофон открывается со своим усилением: ему задаётся усиление из настроек
+                    if (mike != null && old.deviceName != value.deviceName)
+                    {
+                        mike.Gain = value.gain;
+                    }
                 }
                 if (old.gain != value.gain)
                 {
