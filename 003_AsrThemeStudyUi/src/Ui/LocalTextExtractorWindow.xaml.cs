@@ -158,8 +158,8 @@ namespace AsrThemeStudyUi
         return !_cancellationTokenSource.IsCancellationRequested;
       }, (path, text) =>
       {
-        CurrentProgress = Texts.Count;
         Texts.Add(path, text);
+        CurrentProgress = Texts.Count;
         CurrentCount = string.Format("{0}/{1}", CurrentProgress, FilesCount);
         return !_cancellationTokenSource.IsCancellationRequested;
       }, (e) =>

@@ -81,7 +81,9 @@ namespace AsrThemeStudyUi.Components
             set
             {
                 Set(() => Port, ref _port, value);
-                Settings.Port = int.Parse(Port);
+                // неверный порт показывает проверка (this[columnName]), в настройках он не остаётся прежним
+                int port;
+                Settings.Port = int.TryParse(Port, out port) ? port : 0;
             }
         }
 

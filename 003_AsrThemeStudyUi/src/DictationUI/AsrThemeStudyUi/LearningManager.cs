@@ -113,9 +113,15 @@ namespace AsrThemeStudyUi
 
         public void Start()
         {
-            var path = Path.GetTempFileName() + ".txt";
+            var tempFile = Path.GetTempFileName();
+            File.Delete(tempFile); // пустой файл .tmp нужен только ради имени
+            var path = tempFile + ".txt";
             if (!Extract(path))
+            {
+                if (HardcodedSettings.Instance.DeleteTempTextFiles)
+                    File.Delete(path);
                 return;
+            }
 
             var learningWindow = new LearningWindow(StartAsync, path);
             learningWindow.Owner = Application.Current.MainWindow;
