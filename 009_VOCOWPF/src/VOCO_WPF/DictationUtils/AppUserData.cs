@@ -29,7 +29,7 @@ namespace DictationUtils
             }
             catch (Exception ex)
             {
-                instance.AppVersion = new Version("0.0.0.0");
+                this.AppVersion = new Version("0.0.0.0");
                 logger.Error("AppUserData init", ex);
             }
 
