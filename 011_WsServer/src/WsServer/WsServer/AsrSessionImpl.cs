@@ -14,6 +14,7 @@ namespace WsServer {
         private string desktopId;
         private string clientAppName;
         private bool _isSessionStopped;
+        private readonly object engineLock = new object();
 
         public AsrSessionImpl() {
             remoteEndPointId = string.Empty;
@@ -58,10 +59,14 @@ namespace WsServer {
             {
                 logger.DebugFormat("OnSessionStarted desktopId '{0}' clientAppName='{1}'", desktopId, clientAppName);
                 string message;
-                engine = DictationServerStarter.pool.GetFreeEngine(this, out message);
-                if (_isSessionStopped)
+                // движок берётся и отдаётся под одной блокировкой с OnSessionStopped: пул получает его назад один раз
+                lock (engineLock)
                 {
-                    DictationServerStarter.pool.ReleaseEngine(this, engine);
+                    engine = DictationServerStarter.pool.GetFreeEngine(this, out message);
+                    if (_isSessionStopped && engine != null)
+                    {
+                        DictationServerStarter.pool.ReleaseEngine(this, engine);
+                    }
                 }
                 if (engine == null)
                 {
@@ -91,11 +96,13 @@ namespace WsServer {
         }
 
         public void OnSessionStopped(CloseReason value) {
-            _isSessionStopped = true;
             logger.InfoFormat("OnSessionStopped: '{0}'", value);
             try {                
-                if (engine != null) {
-                    DictationServerStarter.pool.ReleaseEngine(this, engine);
+                lock (engineLock) {
+                    _isSessionStopped = true;
+                    if (engine != null) {
+                        DictationServerStarter.pool.ReleaseEngine(this, engine);
+                    }
                 }
                 logger.InfoFormat("OnSessionStopped: done");
             } catch(Exception e) {    

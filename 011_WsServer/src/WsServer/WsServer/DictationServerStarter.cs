@@ -47,14 +47,23 @@ namespace WsServer {
             soundTextSender.Start();
             logger.Debug("SoundTextSender started");
 
-	        instance = new DictationServerStarter(c =>
-	        {
-		        c.Port = HardcodedSettings.Instance.PortRangeFrom; //should never be used
-		        c.Ip = serverConfig.Ip;
-		        c.MaxConnectionNumber = serverConfig.EngineCount*3;
-		        c.MaxRequestLength = 100000;
-		        c.Name = "DictationServer";
-	        }, sendingMode, portRangeFrom, portRangeUntil);
+            try
+            {
+                instance = new DictationServerStarter(c =>
+                {
+                    c.Port = HardcodedSettings.Instance.PortRangeFrom; //should never be used
+                    c.Ip = serverConfig.Ip;
+                    c.MaxConnectionNumber = serverConfig.EngineCount*3;
+                    c.MaxRequestLength = 100000;
+                    c.Name = "DictationServer";
+                }, sendingMode, portRangeFrom, portRangeUntil);
+            }
+            catch (Exception)
+            {
+                // сервер не создан: запущенный отправитель не должен работать дальше
+                soundTextSender.Stop();
+                throw;
+            }
             logger.Debug("Server's instance is created");
             return instance;
         }
@@ -77,6 +86,7 @@ namespace WsServer {
             soundTextSender.Stop();
             logger.Debug("Waiting for ASR engine pool...");
             pool.Shutdown();
+            instance = null;
             logger.Debug("ASR engine pool was deleted.");
             logger.Debug("DeleteInstance done.");
         }
@@ -154,11 +164,11 @@ namespace WsServer {
         }
 
         private void server_NewDataReceived(AsrSessionImpl session, byte[] value) {
-            session.Engine.PushData(value);
+            session.Engine?.PushData(value);
         }
 
         private void server_NewMessageReceived(AsrSessionImpl session, string value) {
-            session.Engine.PushText(value);
+            session.Engine?.PushText(value);
         }
 
         public static string TryFindUserTheme(string path) {

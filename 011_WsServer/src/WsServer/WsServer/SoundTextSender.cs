@@ -115,7 +115,7 @@ namespace WsServer {
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is ThreadInterruptedException)) // остановка потока не глотается
             {
                 logger.Error("Cannot send sound or text files", e);
             }
