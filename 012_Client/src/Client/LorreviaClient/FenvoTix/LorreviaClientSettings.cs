@@ -11,10 +11,12 @@ namespace FenvoTix
         public int MaxIdleTimeS { get; set; }
 
         public static string NewId() {
-            WindowsIdentity currentUser = WindowsIdentity.GetCurrent();
-            var sid = currentUser.User;
-            string id = sid.ToString() + "_" + Guid.NewGuid().ToString();
-            return id;
+            using (WindowsIdentity currentUser = WindowsIdentity.GetCurrent())
+            {
+                var sid = currentUser.User;
+                string id = sid.ToString() + "_" + Guid.NewGuid().ToString();
+                return id;
+            }
         } 
     }
 }
