@@ -214,8 +214,9 @@ namespace ProductInstallator.WorkFlow
         public bool AddToRequiredList(string _id)
         {
             Component cmp = m_requiredComponents.ToLookup(x => x.ComponentID)[_id].FirstOrDefault();
-            if (cmp == null && this[_id] != null)
-                m_requiredComponents.Add(this[_id]);
+            Component setupComponent = this[_id];
+            if (cmp == null && setupComponent != null)
+                m_requiredComponents.Add(setupComponent);
 
             Log.Instance.Debug("ComponentsProcessor.AddToRequiredList(): Component {0} added to required list.", _id);
             return true;
