@@ -152,7 +152,7 @@ namespace AsrServer
                 {
                     logger.Warn("Not enough CPU resources. Sound data ignored.");
                     noCpuResourcesTimer.Restart();
-                    session.SendText(MessageWrapper.serialize1(new MessageForUser(VocoProjectResources.Resources.NoCpuRecources)));
+                    session.SendText(MessageWrapper.serialize(new MessageForUser(VocoProjectResources.Resources.NoCpuRecources)));
                 }
             }
             else
@@ -169,7 +169,7 @@ namespace AsrServer
                 int percent = (int)(100.0 * queue.Count / INPUT_QUEUE_SIZE);
                 MessageState msgDst = new MessageState(msgSrc.seq, percent);
                 logger.DebugFormat("State: {0}", msgDst);
-                session.SendText(MessageWrapper.serialize1(msgDst));
+                session.SendText(MessageWrapper.serialize(msgDst));
                 logger.DebugFormat("State send: {0}", msgDst);
             } 
             else
@@ -246,7 +246,7 @@ namespace AsrServer
                             {
                                 ShutdownMessage msg = (ShutdownMessage)item;
                                 logger.InfoFormat("Shutdown message: '{0}'", msg.msg);
-                                session.SendText(MessageWrapper.serialize1(new MessageForUser(msg.msg)));
+                                session.SendText(MessageWrapper.serialize(new MessageForUser(msg.msg)));
                             }
                             else
                             {
@@ -269,7 +269,7 @@ namespace AsrServer
                     if (pingTimer.ElapsedMilliseconds >= PING_TIMEOUT_MS)
                     {
                         logger.Debug("Ping is sending");
-                        session.SendText(MessageWrapper.serialize1(new MessagePing("AsrEngineImpl", true)));
+                        session.SendText(MessageWrapper.serialize(new MessagePing("AsrEngineImpl", true)));
                         pingTimer.Restart();
                     }
                 }
@@ -321,7 +321,7 @@ namespace AsrServer
         void SendText(string text, int streamId, bool isFinal, List<AsrSdkWord> list)
         {
             MessageText msg = new MessageText(text, streamId, isFinal, list);
-            session.SendText(MessageWrapper.serialize1(msg));
+            session.SendText(MessageWrapper.serialize(msg));
             if (isFinal)
             {
                 recorder.Put(text + "\n");
@@ -436,7 +436,7 @@ namespace AsrServer
                         MessagePing ping = MessageWrapper.deserialize<MessagePing>(text);
                         if(ping.isTransportPing == false)
                         {
-                            session.SendText(MessageWrapper.serialize1(ping));
+                            session.SendText(MessageWrapper.serialize(ping));
                         }
                     }
                     break;
@@ -494,14 +494,14 @@ namespace AsrServer
         void sendMessageStream(bool isStarted, int streamId)
         {
             MessageStream msg = new MessageStream(isStarted, streamId, isSpelling, false);
-            session.SendText(MessageWrapper.serialize1(msg));
+            session.SendText(MessageWrapper.serialize(msg));
             recorder.Put(isStarted);
         }
 
         void sendReady()
         {
             MessageReady msg = new MessageReady(protectionData);
-            session.SendText(MessageWrapper.serialize1(msg));
+            session.SendText(MessageWrapper.serialize(msg));
         }
 
         void sendMikeLevel(ASRSDK.InputQuality inputQuality)
@@ -509,7 +509,7 @@ namespace AsrServer
             WsCommands.MessageMikeLevel.MikeLevel mikeLvl = inputQuality == ASRSDK.InputQuality.TooLoud ? MessageMikeLevel.MikeLevel.LoudSpeech
                 : inputQuality == ASRSDK.InputQuality.TooQuiet ? MessageMikeLevel.MikeLevel.QuietSpeech : MessageMikeLevel.MikeLevel.NormalSpeech;
             MessageMikeLevel msg = new MessageMikeLevel(mikeLvl);
-            session.SendText(MessageWrapper.serialize1(msg));
+            session.SendText(MessageWrapper.serialize(msg));
         }
     }
 }

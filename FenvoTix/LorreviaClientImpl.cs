@@ -147,9 +147,9 @@ namespace FenvoTix {
             if (state == WebSocketState.READY) {
                 idleTimer.Restart();
                 try {
-                    log.DebugFormat("Tx: '{0}'", msg.getMessgaeType());
-                    webSocket.Send(MessageWrapper.serialize1(msg));
-                    log.DebugFormat("Tx: '{0}' - OK", msg.getMessgaeType());
+                    log.DebugFormat("Tx: '{0}'", msg.getMessageType());
+                    webSocket.Send(MessageWrapper.serialize(msg));
+                    log.DebugFormat("Tx: '{0}' - OK", msg.getMessageType());
                 } catch (Exception e) {
                     log.Warn("SendTextMessage: ", e);
                 }

@@ -4,7 +4,7 @@ namespace WsCommands
     {
         public static readonly string VERSION = "0.2";
 
-        public abstract MessageWrapper.MessageType getMessgaeType();
+        public abstract MessageWrapper.MessageType getMessageType();
 
         protected BaseMessage()
         {

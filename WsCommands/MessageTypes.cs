@@ -18,9 +18,9 @@ namespace WsCommands
             this.waitUntilProcess = waitUntilProcess;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
-            return MessageWrapper.MessageType.MIN_VALUE;
+            return MessageWrapper.MessageType.START_STOP_STREAM;
         }
 
         public override string ToString()
@@ -48,7 +48,7 @@ namespace WsCommands
             this.words = words;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.TEXT;
         }
@@ -75,7 +75,7 @@ namespace WsCommands
             this.isTransportPing = isTransportPing;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.PING;
         }
@@ -94,7 +94,7 @@ namespace WsCommands
             this.text = text;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.FOR_USER;
         }
@@ -116,7 +116,7 @@ namespace WsCommands
             this.level = level;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.MIKE_LEVEL;
         }
@@ -131,7 +131,7 @@ namespace WsCommands
             this.protectionData = protectionData;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.LICENSE;
         }
@@ -151,7 +151,7 @@ namespace WsCommands
             this.protectionData = protectionData;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.READY;
         }
@@ -173,7 +173,7 @@ namespace WsCommands
             this.queueSizePercents = queueSizePercents;
         }
 
-        public override MessageWrapper.MessageType getMessgaeType()
+        public override MessageWrapper.MessageType getMessageType()
         {
             return MessageWrapper.MessageType.STATE;
         }

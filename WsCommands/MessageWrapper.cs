@@ -10,10 +10,10 @@ namespace WsCommands
         {
         }
 
-        public static string serialize1<T>( T msg ) where T : BaseMessage
+        public static string serialize<T>( T msg ) where T : BaseMessage
         {
             string value = JsonConvert.SerializeObject( msg );
-            char code = getCharCode( msg.getMessgaeType() );
+            char code = getCharCode( msg.getMessageType() );
             StringBuilder sb = new StringBuilder();
             sb.Append( code ).Append( value );
             return sb.ToString();

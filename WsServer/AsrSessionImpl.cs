@@ -87,7 +87,7 @@ namespace WsServer {
             try
             {
                 logger.InfoFormat("SendAndClose: {0}", msg);
-                var s1 = MessageWrapper.serialize1(new MessageForUser(msg));
+                var s1 = MessageWrapper.serialize(new MessageForUser(msg));
                 this.SendText(s1);
                 this.CloseWithHandshake(msg);             
             } catch(Exception e) {

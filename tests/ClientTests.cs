@@ -73,11 +73,11 @@ namespace Program.Tests
                 MessageStream stream = MessageWrapper.deserialize<MessageStream>(start.Value);
                 Assert.True(stream.isStart);
 
-                start.Key.SendText(MessageWrapper.serialize1(new MessageText("новая тема", stream.streamId, true, new List<AsrSdkWord>())));
+                start.Key.SendText(MessageWrapper.serialize(new MessageText("новая тема", stream.streamId, true, new List<AsrSdkWord>())));
                 Assert.Equal("Новая тема", ProcessorTests.WindowText("Новая тема"));
 
                 // Оценка громкости речи, как её шлёт AsrEngineImpl.sendMikeLevel
-                start.Key.SendText(MessageWrapper.serialize1(new MessageMikeLevel(MessageMikeLevel.MikeLevel.LoudSpeech)));
+                start.Key.SendText(MessageWrapper.serialize(new MessageMikeLevel(MessageMikeLevel.MikeLevel.LoudSpeech)));
                 Take(window.Posted)();
                 Assert.Equal(MessageMikeLevel.MikeLevel.LoudSpeech, Take(levels));
 
@@ -95,7 +95,7 @@ namespace Program.Tests
         {
             protected override void OnSessionStarted()
             {
-                Send(MessageWrapper.serialize1(new MessageReady(new ProtectionData())));
+                Send(MessageWrapper.serialize(new MessageReady(new ProtectionData())));
             }
         }
 

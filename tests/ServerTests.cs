@@ -125,7 +125,7 @@ namespace Program.Tests
 
             public void Send<T>(T msg) where T : BaseMessage
             {
-                socket.Send(MessageWrapper.serialize1(msg));
+                socket.Send(MessageWrapper.serialize(msg));
             }
 
             public void Dispose()

@@ -9,7 +9,7 @@ namespace Program.Tests
     {
         private static T RoundTrip<T>(T msg, MessageWrapper.MessageType type) where T : BaseMessage
         {
-            string text = MessageWrapper.serialize1(msg);
+            string text = MessageWrapper.serialize(msg);
             Assert.Equal(type, MessageWrapper.getMessageType(text));
             return MessageWrapper.deserialize<T>(text);
         }
