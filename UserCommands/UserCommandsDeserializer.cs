@@ -23,12 +23,10 @@ namespace UserCommands
 
         public List<T> LoadFromString(string content)
         {
-            var xmlList = new List<T>();
             using (StringReader reader = new StringReader(content))
             {
                 var xmlSerializer = new XmlSerializer(typeof(List<T>));
-                xmlList = (List<T>)xmlSerializer.Deserialize(reader);
-                return xmlList;
+                return (List<T>)xmlSerializer.Deserialize(reader);
             }
         }
     }
