@@ -33,7 +33,7 @@ namespace Processor
 			}
 		}
 	
-		private void addVk(string key, WinApiHelper.Win32Api.Vk code)
+		private void addVk(string key, Win32Api.Vk code)
 		{
 			this.map.Add(key, (char)code);
 		}
@@ -44,12 +44,13 @@ namespace Processor
 		}
 		private void addShift(string key, char c2)
 		{
-			this.map.Add(key, (char)(256 | (int)c2));
+			this.map.Add(key, (char)(256 | c2));
 		}
 	
 		private void addControl(string c1, char c2)
 		{
-			this.map.Add(c1, (char)(512 | (int)c2));
+			this.map.Add(c1, (char)(512 | c2));
+
 		}
 	}
 }

@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using UserCommands;
-using WinApiHelper;
+using WsCommands;
 
 namespace Processor
 {
-	internal sealed class EngineImp : Processor.Engine, Processor.ReplaceCommandsController
+	internal sealed class EngineImp : Engine, ReplaceCommandsController
 	{
 		private readonly Parser parser;
 		private EngineState mode;
-		private commandStatusDelegate commandStatusChanged;
-		private streamStartedStoppedChangedDelegate streamStartedStoppedChanged;
-		private System.EventHandler<bool> engineStateChanged;
 		private EngineStack stack = new EngineStack();
 		private readonly TextTypeWriter textTypeWriter = new TextTypeWriter();
 		private bool dontPutIntoPhrases = false;
@@ -27,89 +24,11 @@ namespace Processor
 		private readonly Regex rxNoSpaceBeforeToken = new Regex("[.,;:?!¶\"»)-]", RegexOptions.Compiled);
 		private readonly Regex rxNotEndSentence = new Regex("[^!?.]", RegexOptions.Compiled);
 
-		public event Processor.commandStatusDelegate CommandStatusChanged
-		{
-			add
-			{
-				Processor.commandStatusDelegate commandStatusDelegate = this.commandStatusChanged;
-				Processor.commandStatusDelegate commandStatusDelegate2;
-				do
-				{
-					commandStatusDelegate2 = commandStatusDelegate;
-					Processor.commandStatusDelegate value2 = (Processor.commandStatusDelegate)System.Delegate.Combine(commandStatusDelegate2, value);
-					commandStatusDelegate = System.Threading.Interlocked.CompareExchange<Processor.commandStatusDelegate>(ref this.commandStatusChanged, value2, commandStatusDelegate2);
-				}
-				while (commandStatusDelegate != commandStatusDelegate2);
-			}
-			remove
-			{
-				Processor.commandStatusDelegate commandStatusDelegate = this.commandStatusChanged;
-				Processor.commandStatusDelegate commandStatusDelegate2;
-				do
-				{
-					commandStatusDelegate2 = commandStatusDelegate;
-					Processor.commandStatusDelegate value2 = (Processor.commandStatusDelegate)System.Delegate.Remove(commandStatusDelegate2, value);
-					commandStatusDelegate = System.Threading.Interlocked.CompareExchange<Processor.commandStatusDelegate>(ref this.commandStatusChanged, value2, commandStatusDelegate2);
-				}
-				while (commandStatusDelegate != commandStatusDelegate2);
-			}
-		}
+		public event commandStatusDelegate CommandStatusChanged;
 
-		public event Processor.streamStartedStoppedChangedDelegate StreamStartedStoppedChanged
-		{
-			add
-			{
-				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate = this.streamStartedStoppedChanged;
-				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate2;
-				do
-				{
-					streamStartedStoppedChangedDelegate2 = streamStartedStoppedChangedDelegate;
-					Processor.streamStartedStoppedChangedDelegate value2 = (Processor.streamStartedStoppedChangedDelegate)System.Delegate.Combine(streamStartedStoppedChangedDelegate2, value);
-					streamStartedStoppedChangedDelegate = System.Threading.Interlocked.CompareExchange<Processor.streamStartedStoppedChangedDelegate>(ref this.streamStartedStoppedChanged, value2, streamStartedStoppedChangedDelegate2);
-				}
-				while (streamStartedStoppedChangedDelegate != streamStartedStoppedChangedDelegate2);
-			}
-			remove
-			{
-				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate = this.streamStartedStoppedChanged;
-				Processor.streamStartedStoppedChangedDelegate streamStartedStoppedChangedDelegate2;
-				do
-				{
-					streamStartedStoppedChangedDelegate2 = streamStartedStoppedChangedDelegate;
-					Processor.streamStartedStoppedChangedDelegate value2 = (Processor.streamStartedStoppedChangedDelegate)System.Delegate.Remove(streamStartedStoppedChangedDelegate2, value);
-					streamStartedStoppedChangedDelegate = System.Threading.Interlocked.CompareExchange<Processor.streamStartedStoppedChangedDelegate>(ref this.streamStartedStoppedChanged, value2, streamStartedStoppedChangedDelegate2);
-				}
-				while (streamStartedStoppedChangedDelegate != streamStartedStoppedChangedDelegate2);
-			}
-		}
+		public event streamStartedStoppedChangedDelegate StreamStartedStoppedChanged;
 
-		public event System.EventHandler<bool> EngineStateChanged
-		{
-			add
-			{
-				System.EventHandler<bool> eventHandler = this.engineStateChanged;
-				System.EventHandler<bool> eventHandler2;
-				do
-				{
-					eventHandler2 = eventHandler;
-					System.EventHandler<bool> value2 = (System.EventHandler<bool>)System.Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler<bool>>(ref this.engineStateChanged, value2, eventHandler2);
-				}
-				while (eventHandler != eventHandler2);
-			}
-			remove
-			{
-				System.EventHandler<bool> eventHandler = this.engineStateChanged;
-				System.EventHandler<bool> eventHandler2;
-				do
-				{
-					eventHandler2 = eventHandler;
-					System.EventHandler<bool> value2 = (System.EventHandler<bool>)System.Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<System.EventHandler<bool>>(ref this.engineStateChanged, value2, eventHandler2);
-				}
-				while (eventHandler != eventHandler2);
-			}
-		}
+		public event EventHandler<bool> EngineStateChanged;
 
 		public EngineImp(Parser parser)
 		{
@@ -147,7 +66,7 @@ namespace Processor
 			}
 			private set
 			{
-				EngineState engineState = this.mode;
+				EngineState previousMode = this.mode;
 				if (this.mode != value)
 				{
 					this.mode = value;
@@ -161,7 +80,7 @@ namespace Processor
 						this.SendStartForCurrentStream();
 						return;
 					case EngineState.OFF:
-						if (engineState == EngineState.ON)
+						if (previousMode == EngineState.ON)
 						{
 							this.textTypeWriter.CancelPrint();
 							this.SendStopForCurrentStream();
@@ -169,7 +88,7 @@ namespace Processor
 						}
 						break;
 					default:
-						throw new System.ApplicationException("Wrong EngineState's value: " + this.mode.ToString());
+						throw new ApplicationException("Wrong EngineState's value: " + this.mode.ToString());
 					}
 				}
 			}
@@ -177,12 +96,12 @@ namespace Processor
 	
 		public bool UsePunctuator { get; set; }
 
-		public void ProcessText(WsCommands.MessageText msg)
+		public void ProcessText(MessageText msg)
 		{
 			if (this.UsePunctuator)
 			{
 				StringBuilder stringBuilder = new StringBuilder();
-				foreach (WsCommands.AsrSdkWord asrSdkWord in msg.words)
+				foreach (AsrSdkWord asrSdkWord in msg.words)
 				{
 					if (stringBuilder.Length != 0)
 					{
@@ -191,25 +110,25 @@ namespace Processor
 					stringBuilder.Append(asrSdkWord.Text);
 					switch (asrSdkWord.EndSentence)
 					{
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_COLON:
+					case AsrSdkWord.TypeOfStops.STOP_COLON:
 						stringBuilder.Append(":");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_COMMA:
+					case AsrSdkWord.TypeOfStops.STOP_COMMA:
 						stringBuilder.Append(",");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_DASH:
+					case AsrSdkWord.TypeOfStops.STOP_DASH:
 						stringBuilder.Append(" — ");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_DOT:
+					case AsrSdkWord.TypeOfStops.STOP_DOT:
 						stringBuilder.Append(".");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_EXCLAMATION_POINT:
+					case AsrSdkWord.TypeOfStops.STOP_EXCLAMATION_POINT:
 						stringBuilder.Append("!");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_QUESTION_MARK:
+					case AsrSdkWord.TypeOfStops.STOP_QUESTION_MARK:
 						stringBuilder.Append("?");
 						break;
-					case WsCommands.AsrSdkWord.TypeOfStops.STOP_SEMICOLON:
+					case AsrSdkWord.TypeOfStops.STOP_SEMICOLON:
 						stringBuilder.Append(";");
 						break;
 					}
@@ -232,7 +151,7 @@ namespace Processor
 				log.DebugFormat("Actual text: '{0}' isFinal: '{1}'", EngineStack.TrimLargeString(text), isFinal);
 				if (!isFinal)
 				{
-					this.engineStateChanged(this, true);
+					this.EngineStateChanged(this, true);
 				}
 				this.dontPutIntoPhrases = true;
 				log.DebugFormat("PHASE 1: {0}", this.stack.ToString());
@@ -241,12 +160,12 @@ namespace Processor
 				log.DebugFormat("PHASE 2: {0}", this.stack.ToString());
 				if (isFinal)
 				{
-					bool flag = this.isSpelling;
+					bool wasSpelling = this.isSpelling;
 					if (this.mode == EngineState.ON)
 					{
 						this.dontPutIntoPhrases = false;
 					}
-					this.engineStateChanged(this, false);
+					this.EngineStateChanged(this, false);
 					string oldText = this.stack.allText;
 					this.undoDone = false;
 					this.UpdateText(this.stack.prevText, this.stack.allText, true);
@@ -256,7 +175,7 @@ namespace Processor
 						this.UpdateText(oldText, this.stack.allText, false);
 					}
 					this.stack.fixedText = this.stack.allText;
-					if (flag)
+					if (wasSpelling)
 					{
 						this.isFirstSpellingResult = false;
 					}
@@ -293,18 +212,18 @@ namespace Processor
 			}
 			else if (this.currentStreamId != streamId)
 			{
-				log.DebugFormat("Arrived stopped with wrong streamId", new object[0]);
+				log.Debug("Arrived stopped with wrong streamId");
 			}
 		}
 	
 		public void SendStartForCurrentStream()
 		{
-			this.streamStartedStoppedChanged(true, ++this.currentStreamId, this.isSpelling);
+			this.StreamStartedStoppedChanged(true, ++this.currentStreamId, this.isSpelling);
 		}
 
 		public void SendStopForCurrentStream()
 		{
-			this.streamStartedStoppedChanged(false, this.currentStreamId, this.isSpelling);
+			this.StreamStartedStoppedChanged(false, this.currentStreamId, this.isSpelling);
 		}
 	
 		public void SetWaiting()
@@ -315,7 +234,7 @@ namespace Processor
 		private void ProcessTextStep1(string text)
 		{
 			List<CommandEntry> list = this.parser.Process(text);
-			bool flag = false;
+			bool finalFound = false;
 			foreach (CommandEntry commandEntry in list)
 			{
 				if (commandEntry.command == null)
@@ -327,12 +246,12 @@ namespace Processor
 				}
 				else
 				{
-					bool flag2 = false;
+					bool toStep2 = false;
 					foreach (ScriptItem scriptItem in commandEntry.command.Script)
 					{
-						flag2 |= this.ProcessCommandStep1(text, scriptItem, commandEntry);
+						toStep2 |= this.ProcessCommandStep1(text, scriptItem, commandEntry);
 					}
-					if (flag2)
+					if (toStep2)
 					{
 						commandEntry.step2index = this.stack.allText.Length;
 						commandEntry.step2text = text;
@@ -341,18 +260,18 @@ namespace Processor
 					}
 					if (commandEntry.command.Final)
 					{
-						flag = true;
+						finalFound = true;
 						break;
 					}
 				}
 			}
-			log.DebugFormat("All text after step1: '{0}' finalFound = '{1}'", EngineStack.TrimLargeString(this.stack.allText), flag);
+			log.DebugFormat("All text after step1: '{0}' finalFound = '{1}'", EngineStack.TrimLargeString(this.stack.allText), finalFound);
 		}
 
 		private void AddText(string text)
 		{
 			text = text.Trim();
-			if (!(text == string.Empty))
+			if (text != string.Empty)
 			{
 				if (!this.isSpelling || this.isFirstSpellingResult)
 				{
@@ -399,7 +318,7 @@ namespace Processor
 			{
 			case CommandType.text:
 				this.AddText(item.Code);
-				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+				this.CommandStatusChanged(ce.command.Name, CommandStatus.OK);
 				break;
 			case CommandType.func:
 				this.RunFunc(text, item, ce);
@@ -413,18 +332,13 @@ namespace Processor
 		private void RunFunc(string text, ScriptItem item, CommandEntry ce)
 		{
 			string code = item.Code;
-			string text2 = code;
-			string text3 = text2;
-			if (text3 != null)
+			if (code == "Undo")
 			{
-				if (text3 == "Undo")
-				{
-					this.Undo(text, item, ce);
-					return;
-				}
+				this.Undo(text, item, ce);
+				return;
 			}
 			log.WarnFormat("Unsupported method: '{0}'", code);
-			this.commandStatusChanged(ce.command.Name, CommandStatus.FAIL);
+			this.CommandStatusChanged(ce.command.Name, CommandStatus.FAIL);
 		}
 
 		private void Undo(string text, ScriptItem item, CommandEntry ce)
@@ -432,8 +346,8 @@ namespace Processor
 			this.stack.allText = this.RemoveLastToken(this.stack.allText, ce);
 			if (this.stack.phrases.Count > 0)
 			{
-				string arg = this.stack.phrases.Pop();
-				log.DebugFormat("Undo erased '{0}', allText='{1}'", EngineStack.TrimLargeString(arg), EngineStack.TrimLargeString(this.stack.allText));
+				string erased = this.stack.phrases.Pop();
+				log.DebugFormat("Undo erased '{0}', allText='{1}'", EngineStack.TrimLargeString(erased), EngineStack.TrimLargeString(this.stack.allText));
 			}
 		}
 	
@@ -441,17 +355,17 @@ namespace Processor
 		{
 			if (this.stack.phrases.Count > 0)
 			{
-				string arg = this.stack.phrases.Pop();
-				log.DebugFormat("UndoPhrase erased '{0}'", EngineStack.TrimLargeString(arg));
+				string erased = this.stack.phrases.Pop();
+				log.DebugFormat("UndoPhrase erased '{0}'", EngineStack.TrimLargeString(erased));
 				this.stack.allText = ((this.stack.phrases.Count > 0) ? this.stack.phrases.Peek() : string.Empty);
 				log.DebugFormat("UndoPhrase returned '{0}'", EngineStack.TrimLargeString(this.stack.allText));
-				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+				this.CommandStatusChanged(ce.command.Name, CommandStatus.OK);
 				this.undoDone = true;
 			}
 			else
 			{
-				log.DebugFormat("UndoPhrase returning failed", new object[0]);
-				this.commandStatusChanged(ce.command.Name, CommandStatus.FAIL);
+				log.Debug("UndoPhrase returning failed");
+				this.CommandStatusChanged(ce.command.Name, CommandStatus.FAIL);
 			}
 			this.dontPutIntoPhrases = true;
 		}
@@ -461,7 +375,7 @@ namespace Processor
 			log.DebugFormat("UndoCurrent erased '{0}'", EngineStack.TrimLargeString(this.stack.allText));
 			this.stack.allText = ((this.stack.phrases.Count > 0) ? this.stack.phrases.Peek() : "");
 			log.DebugFormat("UndoCurrent returned '{0}'", EngineStack.TrimLargeString(this.stack.allText));
-			this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+			this.CommandStatusChanged(ce.command.Name, CommandStatus.OK);
 			this.undoDone = true;
 			this.dontPutIntoPhrases = true;
 		}
@@ -473,11 +387,11 @@ namespace Processor
 			{
 				int index = match.Index;
 				text = text.Substring(0, index);
-				this.commandStatusChanged(ce.command.Name, CommandStatus.OK);
+				this.CommandStatusChanged(ce.command.Name, CommandStatus.OK);
 			}
 			else
 			{
-				this.commandStatusChanged(ce.command.Name, CommandStatus.FAIL);
+				this.CommandStatusChanged(ce.command.Name, CommandStatus.FAIL);
 			}
 			return text;
 		}
@@ -540,6 +454,6 @@ namespace Processor
 			return this.parser.UpdateSystemCommandText(cmd2update, newText);
 		}
 
-		private static log4net.ILog log = log4net.LogManager.GetLogger(typeof(EngineImp));
+		private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(EngineImp));
 	}
 }

@@ -29,12 +29,13 @@ namespace Processor
 	
 		public static string TrimLargeString(string t)
 		{
-			int num = t.Length;
-			if (num <= EngineStack.MAX_LENGTH)
+			int length = t.Length;
+			if (length <= EngineStack.MAX_LENGTH)
 			{
 				return t;
 			}
-			return string.Format("Len={0} tail={1}", num, t.Substring(num - EngineStack.MAX_LENGTH, EngineStack.MAX_LENGTH));
+			return string.Format("Len={0} tail={1}", length, t.Substring(length - EngineStack.MAX_LENGTH, EngineStack.MAX_LENGTH));
+
 		}
 	}
 }

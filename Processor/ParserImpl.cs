@@ -190,7 +190,7 @@ namespace Processor
 
                 foreach (var pattern in u.Patterns)
                 {
-                    if (pattern.ToString().Equals(cmd.Pattern))
+                    if (pattern.Equals(cmd.Pattern))
                     {
                         lastError = String.Format("Command with pattern '{0}' is already added", cmd.Pattern);
                         log.Info(lastError);
@@ -360,7 +360,8 @@ namespace Processor
                 UserCommandsSerializer<UserCommand> sp = new UserCommandsSerializer<UserCommand>(xmlFilename, toSave); 
                 log.Debug("commands store serializer " + toSave.Count);
                 sp.save();
-                log.Debug("commanfds store end");
+                log.Debug("commands store end");
+
                 return true;
             }
             catch (Exception e)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using log4net;
 using UserCommands;
@@ -28,15 +27,8 @@ namespace Processor
                 log.Error(s);
                 throw new ApplicationException(s);
             }
-            var ret = new UserCommand(pattern, text, isRegex);
-            ret.Patterns = new List<string>();
-            ret.Patterns.Add(pattern);
-            var item = new ScriptItem();
-            item.Code = text;
-            item.Type = CommandType.text;
-            ret.Script = new List<ScriptItem>();
-            ret.Script.Add(item);
-            return ret;
+            return new UserCommand(pattern, text, isRegex);
+
         }
 
         public static Match CheckPattern(string pattern, bool isRegexp)

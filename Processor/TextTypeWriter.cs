@@ -88,7 +88,7 @@ namespace Processor
             log.Info("ThreadProc stopped");
         }
 
-        private void TypeText(int backspaceCount, string text, int positionForHook, IntPtr currentWindowHandle, Queue<CommandEntry> commandsForStep2, long counter1)
+        private void TypeText(int backspaceCount, string text, int positionForHook, IntPtr currentWindowHandle, Queue<CommandEntry> commandsForStep2, long taskCounter)
         {
             log.DebugFormat("typeText: backspaceCount = {0} positionForHook = {1} text = '{2}'", backspaceCount, positionForHook, text);
 
@@ -105,7 +105,8 @@ namespace Processor
                     list.AddRange(Win32Api.GetVk(Win32Api.Vk.VK_RETURN, 1));
                 }
             }
-            if (Interlocked.Read(ref counter) != counter1) return;
+            if (Interlocked.Read(ref counter) != taskCounter) return;
+
             while (list.Count > 0)
             {
                 uint numberOfInputsTyped = Win32Api.SendInput((uint)list.Count, list.ToArray(), Marshal.SizeOf(typeof(Win32Api.Input)));
