@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
+using log4net;
 using SuperSocket.ClientEngine;
 using WebSocket4Net;
 using WsCommands;
@@ -12,7 +13,7 @@ using ErrorEventArgs = SuperSocket.ClientEngine.ErrorEventArgs;
 
 namespace FenvoTix {
     public sealed class LorreviaClientImpl : VocoClient {
-        private readonly FenvoTixLog log;
+        private readonly ILog log;
         private readonly string url;
         private readonly List<KeyValuePair<string, string>> cookies = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, string>> customHeaderItems = new List<KeyValuePair<string, string>>();
@@ -37,7 +38,8 @@ namespace FenvoTix {
         private System.Threading.Timer watchDog;
         private volatile int watchDogValue;
 
-        public LorreviaClientImpl(string ip, int port, bool useTls, string desktopId, string clientAppName, int maxIdleTimeS, FenvoTixLog log) {
+        public LorreviaClientImpl(string ip, int port, bool useTls, string desktopId, string clientAppName, int maxIdleTimeS, ILog log) {
+
             this.log = log;
             maxIdleTimeMs = maxIdleTimeS * 1000;
 

@@ -1,5 +1,6 @@
 using DictationUtils;
 using FenvoTix;
+using log4net;
 using Processor;
 
 namespace WsClient
@@ -26,7 +27,7 @@ namespace WsClient
         {
             LorreviaClientSettings settings = new DesktopIdHelper(HardcodedSettings.Instance.SettingsFolder).Read();
             var client = new LorreviaClientImpl(settings.Ip ?? "127.0.0.1", port, settings.UseTls, settings.DesktopId,
-                VocoProjectResources.Resources.InternalProductName, settings.MaxIdleTimeS, new FenvoTixLog("FenvoTix"));
+                VocoProjectResources.Resources.InternalProductName, settings.MaxIdleTimeS, LogManager.GetLogger("FenvoTix"));
             Engine engine = new ProcessorFactory(new ParserFactory().Create()).Create();
             engine.UsePunctuator = usePunctuator;
             return new DictateClientController(client, engine, inputFile, outputFile);

@@ -107,7 +107,7 @@ namespace Program.Tests
             int silentPort = FreePort();
             silent.Setup(new RootConfig(), new ServerConfig { Ip = "127.0.0.1", Port = silentPort });
             Assert.True(silent.Start());
-            var client = new LorreviaClientImpl("127.0.0.1", silentPort, false, "desk-1", "tests", 0, new FenvoTixLog("tests"));
+            var client = new LorreviaClientImpl("127.0.0.1", silentPort, false, "desk-1", "tests", 0, log4net.LogManager.GetLogger("tests"));
             var events = new BlockingCollection<string>();
             client.ServerConnected += (sender, ready) => events.Add("connected " + ready);
             client.ServerDisconnected += (sender, isError) => events.Add("disconnected");
