@@ -87,8 +87,8 @@ namespace WsServer {
             try
             {
                 logger.InfoFormat("SendAndClose: {0}", msg);
-                var s1 = MessageWrapper.serialize(new MessageForUser(msg));
-                this.SendText(s1);
+                this.SendText(MessageWrapper.serialize(new MessageForUser(msg)));
+
                 this.CloseWithHandshake(msg);             
             } catch(Exception e) {
                 logger.Info("SendAndClose", e);

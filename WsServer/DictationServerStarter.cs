@@ -137,8 +137,9 @@ namespace WsServer {
                 logger.Debug("DictationServerStarter ctor: configurator is ready");
                 logger.DebugFormat("DictationServerStarter ctor: try to use port {0}...", port);
                 serverConfig.Port = port;
-                var flag = server.Setup(socketServerConfig, serverConfig);
-                if (!flag) {
+                var isSetUp = server.Setup(socketServerConfig, serverConfig);
+                if (!isSetUp) {
+
                     throw new ApplicationException("Cannot setup WebSocket server");
                 }
                 var result = server.Start();
