@@ -2,7 +2,7 @@ namespace AsrServer
 {
     public interface AsrEnginePool
     {
-        MyAsrEngine GetFreeEngine(AsrSession session, out string userMessge);
+        MyAsrEngine GetFreeEngine(AsrSession session, out string userMessage);
         void ReleaseEngine(AsrSession session, MyAsrEngine providedEngine);
         void NotifyShutdown(string userMsg);
         bool SendingMode{ set;}
