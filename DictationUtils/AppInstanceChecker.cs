@@ -27,16 +27,16 @@ namespace DictationUtils
         /// <summary>
         /// Checking the mutex created earlier.
         /// </summary>
-        /// <param name="readbleAppName">Application name for messagebox.</param>
+        /// <param name="readableAppName">Application name for messagebox.</param>
         /// <returns>true - another instance exists, false - it doesn't.</returns>
-        public bool CheckAnotherInstance(string readbleAppName)
+        public bool CheckAnotherInstance(string readableAppName)
         {
             if (!this.createdNew)
             {
                 string message = VocoProjectResources.Resources.AppIsAlreadyStarted;
 
                 logger.Warn(message);
-                MessageBox.Show(message, readbleAppName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(message, readableAppName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 Process.GetCurrentProcess().Kill();
             }
 

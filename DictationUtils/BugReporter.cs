@@ -25,41 +25,9 @@ namespace DictationUtils
         private static BugReporter instance;
 
         /// <summary>
-        /// Действие выполняемое при стоппинге приложения.
-        /// </summary>
-        private Action ClosingApplicationEvent;
-
-        /// <summary>
         /// Событие генерируемое при закрытии окна.
         /// </summary>
-        public event Action ClosingApplication
-        {
-            add
-            {
-                Action prevHandler;
-                Action newValue;
-                do
-                {
-                    prevHandler = this.ClosingApplicationEvent;
-                    newValue = (Action)Delegate.Combine(prevHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.ClosingApplicationEvent, newValue, prevHandler)
-                       != prevHandler);
-            }
-
-            remove
-            {
-                Action prevHandler;
-                Action newValue;
-                do
-                {
-                    prevHandler = this.ClosingApplicationEvent;
-                    newValue = (Action)Delegate.Remove(prevHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.ClosingApplicationEvent, newValue, prevHandler)
-                       != prevHandler);
-            }
-        }
+        public event Action ClosingApplication;
 
         public readonly string path;
 
@@ -149,7 +117,8 @@ namespace DictationUtils
         {
             log.FatalFormat("Terminated by {0}", ex);
 
-            Report(ex.ToString(), false);
+            Report(ex, false);
+
         }
 
         public bool IsClosing
@@ -179,9 +148,9 @@ namespace DictationUtils
                             ShowStoppedByError();
                         }
 
-                        if (ClosingApplicationEvent != null)
+                        if (ClosingApplication != null)
                         {
-                            ClosingApplicationEvent();
+                            ClosingApplication();
                         }
 
                         Process.GetCurrentProcess().Kill();

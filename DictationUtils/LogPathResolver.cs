@@ -20,13 +20,13 @@ namespace DictationUtils
         /// </summary>
         public static string GetRollerAppenderPath()
         {
-            RollingFileAppender fileAppenders = (RollingFileAppender)LogManager.GetRepository()
+            RollingFileAppender fileAppender = (RollingFileAppender)LogManager.GetRepository()
                 .GetAppenders()
                 .FirstOrDefault(appender => appender is RollingFileAppender);
 
-            if (fileAppenders != null)
+            if (fileAppender != null)
             {
-                return Path.GetDirectoryName(fileAppenders.File);
+                return Path.GetDirectoryName(fileAppender.File);
             }
 
             return string.Empty;
