@@ -152,7 +152,7 @@ namespace AsrServer
                 {
                     logger.Warn("Not enough CPU resources. Sound data ignored.");
                     noCpuResourcesTimer.Restart();
-                    session.SendText(MessageWrapper.serialize(new MessageForUser(VocoProjectResources.Resources.NoCpuRecources)));
+                    session.SendText(MessageWrapper.serialize(new MessageForUser(VocoProjectResources.Resources.NoCpuResources)));
                 }
             }
             else

@@ -442,7 +442,7 @@ namespace DictationApp
 		controller_ServerNotification(object sender, string
 		text)
 		{
-			notifyIcon.ShowBalloonTip(VocoProjectResources.Resources.AttentionTitle, String.Format(VocoProjectResources.Resources.ServerIsDesconnected, text), BalloonIcon.Info);
+			notifyIcon.ShowBalloonTip(VocoProjectResources.Resources.AttentionTitle, String.Format(VocoProjectResources.Resources.ServerIsDisconnected, text), BalloonIcon.Info);
 		}
 
 		// Оценка сервером громкости речи: предупреждение на мониторе и регулятор усиления

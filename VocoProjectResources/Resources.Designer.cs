@@ -123,9 +123,9 @@ namespace VocoProjectResources {
             }
         }
         
-        public static string ServerIsDesconnected {
+        public static string ServerIsDisconnected {
             get {
-                return ResourceManager.GetString("ServerIsDesconnected", resourceCulture);
+                return ResourceManager.GetString("ServerIsDisconnected", resourceCulture);
             }
         }
         
@@ -159,9 +159,9 @@ namespace VocoProjectResources {
             }
         }
         
-        public static string NoCpuRecources {
+        public static string NoCpuResources {
             get {
-                return ResourceManager.GetString("NoCpuRecources", resourceCulture);
+                return ResourceManager.GetString("NoCpuResources", resourceCulture);
             }
         }
         
