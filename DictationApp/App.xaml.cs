@@ -358,7 +358,7 @@ namespace DictationApp
 		{
 			var
 				controllerFactory = new
-					ClientControlllerFactory();
+					ClientControllerFactory();
 			
 			if (!HardcodedSettings.Instance.IsControllerInDebugMode)
 				controller = controllerFactory.Create(port, DictationApp.Properties.Settings.Default.UsePunctuator);

@@ -1,45 +1,78 @@
 using System;
-using System.IO;
 using System.Windows.Forms;
-using Microsoft.Win32;
-using log4net;
+using Processor;
 
 namespace WsClient
 {
-    static class Program
+    /// <summary>
+    /// Окно тестового клиента: запуск и остановка контроллера на порту сервера, состояние связи и сообщения.
+    /// </summary>
+    public partial class Form1 : Form
     {
-        /// <summary>
-        /// Главная точка входа для приложения.
-        /// </summary>
-        [STAThread]
-        static void Main()
+        private ClientController controller;
+
+        public Form1()
         {
-            log4net.Config.XmlConfigurator.Configure(new FileInfo("logger_config.xml"));
-            ILog log = LogManager.GetLogger(typeof(Program));
-            log.Info("Application started.");
-            try
-            {
-                Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
-                Application.EnableVisualStyles();
-                Application.SetCompatibleTextRenderingDefault(false);
-                Application.Run(new Form1());
-            }
-            catch (Exception ex)
-            {
-                log.Error("Application stopped by error", ex);
-            }
-            log.Info("Application stopped.");
+            InitializeComponent();
+            portBox.Value = ClientSettings.GetConfig().Port;
         }
-        
-        static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+
+        private void startButton_Click(object sender, EventArgs e)
         {
-            ILog log = LogManager.GetLogger(typeof(Program));
+            if (controller == null)
+            {
+                controller = new ClientControllerFactory().Create((int)portBox.Value, punctuatorBox.Checked);
+                controller.ConnectionState += (s, state) => OnWindow(() => stateLabel.Text = "Состояние: " + state);
+                controller.ServerNotification += (s, text) => OnWindow(() => AddMessage("Сервер: " + text));
+                controller.MikeError += (s, error) => OnWindow(() => AddMessage("Микрофон: " + error));
+                controller.MikeLevelChanged += (s, level) => OnWindow(() => AddMessage("Уровень речи: " + level));
+                controller.Start(new ClientConfig(), Hotkey.DoubleCtrl);
+                AddMessage("Горячая клавиша: " + controller.Hotkey);
+                startButton.Text = "Отключить";
+                asrButton.Enabled = true;
+            }
+            else
+            {
+                controller.Stop();
+                controller = null;
+                startButton.Text = "Подключить";
+                asrButton.Enabled = false;
+                stateLabel.Text = "Состояние: " + AsrServerConnectionState.Idle;
+            }
+        }
 
-            // записать в лог информацию об исключении
-            log.Error("Application ", e.Exception);
+        private void asrButton_Click(object sender, EventArgs e)
+        {
+            if (controller.Mode == EngineState.OFF)
+            {
+                controller.PrepareToStartAsr(Handle);
+            }
+            else
+            {
+                controller.StopAsr();
+            }
+            AddMessage("Диктовка: " + controller.Mode);
+        }
 
-            // завершить работу программы
-            Application.Exit();
+        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (controller != null)
+            {
+                controller.Stop();
+            }
+        }
+
+        private void OnWindow(Action action)
+        {
+            if (IsHandleCreated)
+            {
+                BeginInvoke(action);
+            }
+        }
+
+        private void AddMessage(string text)
+        {
+            messagesBox.AppendText(text + Environment.NewLine);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Program.Tests
             server.NewMessageReceived += (session, text) => received.Add(new KeyValuePair<AsrSessionImpl, string>(session, text));
             ProcessorTests.stub_clear_text();
 
-            ClientController controller = new ClientControlllerFactory().Create(port, false);
+            ClientController controller = new ClientControllerFactory().Create(port, false);
             var states = new BlockingCollection<AsrServerConnectionState>();
             var notes = new BlockingCollection<string>();
             var mikeErrors = new BlockingCollection<MikeErrorType>();

@@ -5,7 +5,7 @@ using Processor;
 
 namespace WsClient
 {
-    public sealed class ClientControlllerFactory
+    public sealed class ClientControllerFactory
     {
         /// <summary>
         /// Контроллер с микрофоном, подключающийся к серверу на порту port.
