@@ -336,7 +336,7 @@ namespace DictationApp
                     mike = factory.CreateWaveInEvent(selectedDeviceId);
                     mike.DataAvailable += mike_DataAvailable;
                     mike.RecordingStopped += mike_RecordingStopped;
-                    mike.MicrophonelevelChanged += mike_MicrophonelevelChanged;
+                    mike.MicrophoneLevelChanged += mike_MicrophoneLevelChanged;
                     Gain = mike.Gain;
                 }
                 catch (Exception ex)
@@ -348,7 +348,7 @@ namespace DictationApp
             }
         }
 
-        private void mike_MicrophonelevelChanged(object sender, int level)
+        private void mike_MicrophoneLevelChanged(object sender, int level)
         {
         }
 
@@ -384,7 +384,7 @@ namespace DictationApp
                 {
                     mike.DataAvailable -= mike_DataAvailable;
                     mike.RecordingStopped -= mike_RecordingStopped;
-                    mike.MicrophonelevelChanged -= mike_MicrophonelevelChanged;
+                    mike.MicrophoneLevelChanged -= mike_MicrophoneLevelChanged;
                 }
                 catch (Exception ex)
                 {

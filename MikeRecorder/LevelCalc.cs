@@ -14,7 +14,7 @@ namespace MikeRecorder
             {
                 peak = Math.Max(peak, Math.Abs((int)BitConverter.ToInt16(buffer, i)));
             }
-            return Math.Min(100, peak * 100 / 32767);
+            return Math.Min(100, peak * 100 / short.MaxValue);
         }
     }
 }

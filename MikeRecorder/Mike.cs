@@ -22,7 +22,7 @@ namespace MikeRecorder
         private EventHandler<WaveInEventArgs> dataAvailable;
 
         public event EventHandler<StoppedEventArgs> RecordingStopped;
-        public event EventHandler<int> MicrophonelevelChanged;
+        public event EventHandler<int> MicrophoneLevelChanged;
 
         internal Mike(WaveInEvent waveIn)
         {

@@ -63,7 +63,7 @@ namespace DictationApp.Helpers
                 _mike.DataAvailable += Mike_DataAvailable;
 
                 _mike.RecordingStopped += delegate { };
-                _mike.MicrophonelevelChanged += delegate { };
+                _mike.MicrophoneLevelChanged += delegate { };
 
                 UpdateServiceManagerGain();
             }
