@@ -124,24 +124,24 @@ namespace Obtano.Service.Managers {
     }
 
     private IntPtr KeyboardHookHandler(Int32 nCode, IntPtr wParam, ref KBHookStruct lParam) {
-      bool Handled = false;
+      bool handled = false;
       try {
         if (nCode == 0 &&
             (wParam.ToInt32() == (int) KeyEvent.WM_KEYDOWN ||
              wParam.ToInt32() == (int) KeyEvent.WM_SYSKEYDOWN)) {
-          EventHandler<RawKeyEventArgs> listner;
+          EventHandler<RawKeyEventArgs> listener;
           lock (this) {
-            listner = _keyDown;
+            listener = _keyDown;
           }
-          if (listner != null) {
+          if (listener != null) {
             RawKeyEventArgs args = new RawKeyEventArgs(lParam.vkCode, Keyboard.Modifiers);
-            listner(null, args);
-            Handled = args.Handled;
+            listener(null, args);
+            handled = args.Handled;
           }
         }
 
         // ненулевой результат не пропускает клавишу дальше, в активное окно
-        if (Handled) return new IntPtr(1);
+        if (handled) return new IntPtr(1);
         else return CallNextHookEx(_hookPtr, nCode, wParam, ref lParam);
       }
       catch { return IntPtr.Zero; }
