@@ -42,11 +42,9 @@ namespace DictationApp
 		private static readonly ILog logger = LogManager.GetLogger(typeof(App));
 		private TaskbarIcon notifyIcon;
 
-		internal
-		ClientController controller;
+		internal ClientController controller;
 
-		private ClientSettings
-		clientConfig;
+		private ClientSettings clientConfig;
 
 		private DictAppSettings dictAppSettings;
 		private DictationApp.Helpers.ServiceManagerGainHelper _serviceManagerGainHelper;
@@ -158,12 +156,10 @@ namespace DictationApp
 				port = serverStarter.SelectedPort;
 
 				// Надо для сервисного клиента
-				var
-					desktopIdHelper = new FenvoTix.DesktopIdHelper(HardcodedSettings.Instance.SettingsFolder);
+				var desktopIdHelper = new FenvoTix.DesktopIdHelper(HardcodedSettings.Instance.SettingsFolder);
 				try
 				{
-					var
-						config = desktopIdHelper.Read();
+					var config = desktopIdHelper.Read();
 					config.Port = port;
 					desktopIdHelper.Write(config);
 				}
@@ -248,7 +244,8 @@ namespace DictationApp
 		}
 
 		private string buildingUserThemePath=string.Empty;
-		private string GetUserThemePath()		{
+		private string GetUserThemePath()
+		{
 			buildingUserThemePath = HardcodedSettings.Instance.UserThemesFolder + "\\" + DateTime.Now.ToFileTime().ToString();
 			Directory.CreateDirectory(buildingUserThemePath);
 			return buildingUserThemePath;
@@ -352,13 +349,9 @@ namespace DictationApp
 			}
 		}
 
-		public
-		void
-		CreateController()
+		public void CreateController()
 		{
-			var
-				controllerFactory = new
-					ClientControllerFactory();
+			var controllerFactory = new ClientControllerFactory();
 			
 			if (!HardcodedSettings.Instance.IsControllerInDebugMode)
 				controller = controllerFactory.Create(port, DictationApp.Properties.Settings.Default.UsePunctuator);
@@ -413,9 +406,7 @@ namespace DictationApp
 
 		private AsrServerConnectionState _prevState = AsrServerConnectionState.Idle;
 
-		private
-		void
-		controller_ConnectionState(object sender, AsrServerConnectionState e)
+		private void controller_ConnectionState(object sender, AsrServerConnectionState e)
 		{
 			switch (e)
 			{
@@ -437,10 +428,7 @@ namespace DictationApp
 			_prevState = e;
 		}
 
-		private
-		void
-		controller_ServerNotification(object sender, string
-		text)
+		private void controller_ServerNotification(object sender, string text)
 		{
 			notifyIcon.ShowBalloonTip(VocoProjectResources.Resources.AttentionTitle, String.Format(VocoProjectResources.Resources.ServerIsDisconnected, text), BalloonIcon.Info);
 		}
@@ -500,9 +488,7 @@ namespace DictationApp
 			Process.GetCurrentProcess().Kill();
 		}
 
-		public
-		void
-		DestroyController()
+		public void DestroyController()
 		{
 			logger.Info(@"DestroyController...");
 			if (null != controller)
@@ -520,8 +506,7 @@ namespace DictationApp
 			logger.Info(@"DestroyController done");
 		}
 
-		internal
-		DictAppSettings DictAppSettings
+		internal DictAppSettings DictAppSettings
 		{
 			get
 			{

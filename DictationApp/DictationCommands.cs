@@ -111,7 +111,8 @@ namespace DictationApp
         public static void RefreshCommands()
         {
             ServiceManager.Instance.SetCommands(
-                ((ReplaceCommandsController)AppHelper.GetController()).GetReplaceCommands());
+                AppHelper.GetController().GetReplaceCommands());
+
 
         }
 
