@@ -24,7 +24,7 @@ namespace DictationApp.Options.ViewModels
         private bool _isAutoStart;
         private readonly SoundSettingsModel _soundSettingsModel;
         private string _selectedHotKeyText;
-        private bool _usePunchator;
+        private bool _usePunctuator;
         private bool _isFollowMikeChanges;
         private bool _autoReportMode;
         private int _gain;
@@ -169,8 +169,8 @@ namespace DictationApp.Options.ViewModels
 
         public bool UsePunctuator
         {
-            get { return _usePunchator; }
-            set { Set(() => UsePunctuator, ref _usePunchator, value); }
+            get { return _usePunctuator; }
+            set { Set(() => UsePunctuator, ref _usePunctuator, value); }
         }
 
         public bool IsStopByWindowChange
