@@ -41,11 +41,11 @@ namespace AsrThemeStudyUi.ViewModels
                 {
                     case ProductNames.Ceasar:
                     case ProductNames.CeasarSdk:
-                        uriSource = new Uri("pack://application:,,,/AsrThemeStudyUI;component/Ceasar.ico", UriKind.Absolute);
+                        uriSource = new Uri("pack://application:,,,/AsrThemeStudyUi;component/Ceasar.ico", UriKind.Absolute);
                         break;
 
                     default:
-                        uriSource = new Uri("pack://application:,,,/AsrThemeStudyUI;component/VOCO-Icon.ico", UriKind.Absolute);
+                        uriSource = new Uri("pack://application:,,,/AsrThemeStudyUi;component/VOCO-Icon.ico", UriKind.Absolute);
                         break;
                 }
 
