@@ -11,7 +11,7 @@ namespace ProductInstallator.Helpers
     public class ImageConverter : IValueConverter
     {
         private static readonly ImageSource RED = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/red.png"));
-        private static readonly ImageSource YELLLOW = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/yellow.png"));
+        private static readonly ImageSource YELLOW = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/yellow.png"));
         private static readonly ImageSource GREEN = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/green.png"));
         private static readonly ImageSource GREY = new BitmapImage(new Uri("pack://application:,,,/ProductInstallator;component/Interface/grey.png"));
 
@@ -27,7 +27,7 @@ namespace ProductInstallator.Helpers
                         case InstallStateEnum.NotInstalled:
                             return GREY;
                         case InstallStateEnum.Processing:
-                            return YELLLOW;
+                            return YELLOW;
                         case InstallStateEnum.Error:
                             return RED;
                         case InstallStateEnum.Installed:

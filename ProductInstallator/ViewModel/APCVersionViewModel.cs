@@ -43,7 +43,7 @@ namespace ProductInstallator.ViewModel
 
         private void CheckNextActivity()
         {
-            m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(OaiAddress);
+            m_InstallationVM.IsNextEnabled = !string.IsNullOrEmpty(OaiAddress);
         }
     }
 }

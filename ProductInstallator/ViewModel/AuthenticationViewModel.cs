@@ -19,7 +19,7 @@ namespace ProductInstallator.ViewModel
         {
             m_InstallationVM.DoNext += m_InstallationVM_DoNext;
             m_InstallationVM.DoBack += m_InstallationVM_DoBack;
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
         }
 
         public bool UseSystemLogin

@@ -132,11 +132,11 @@ namespace ProductInstallator.ViewModel
                 && (string.IsNullOrWhiteSpace(Username) == false)
                 && (string.IsNullOrWhiteSpace(Password) == false))
             {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
             }
             else
             {
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
             }
         }
         #endregion

@@ -16,7 +16,7 @@ namespace ProductInstallator.ViewModel
             Components = new ObservableCollection<Component>(ComponentsProcessor.Instance.SetupComponents.Where(c => c.IsVisible == Visibility.Visible));
             m_InstallationVM.DoNext += m_InstallationVM_DoNext;
             m_InstallationVM.DoBack += Unsubscribe;
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
         }
 
         public ObservableCollection<Component> Components { get; private set; }

@@ -124,9 +124,9 @@ namespace ProductInstallator.ViewModel
         {
 
             if (string.IsNullOrEmpty(DataServiceConnections) == false)
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
             else
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
         }
         #endregion
 

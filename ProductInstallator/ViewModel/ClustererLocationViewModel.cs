@@ -90,9 +90,9 @@ namespace ProductInstallator.ViewModel
 
             if (string.IsNullOrEmpty(Hostname) == false)
 
-                m_InstallationVM.IsNexEnabled = expr.IsMatch(Hostname);
+                m_InstallationVM.IsNextEnabled = expr.IsMatch(Hostname);
             else
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
         }
         #endregion
 

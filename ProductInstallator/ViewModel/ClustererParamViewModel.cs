@@ -119,7 +119,7 @@ namespace ProductInstallator.ViewModel
 
         private void CheckNextActivity()
         {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
         }
         #endregion
 

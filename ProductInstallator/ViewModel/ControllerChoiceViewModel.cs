@@ -68,7 +68,7 @@ namespace ProductInstallator.ViewModel
             : base(_instVM)
         {
 
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
 
             IsTapiControllerSelected = m_isTapiControllerSelected;
         }

@@ -21,7 +21,7 @@ namespace ProductInstallator.ViewModel
             }
             set
             {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
 
                 BAProcessor.Instance.Bootstrapper.Engine.NumericVariables["MbaCtiFeatureId"] = value;
                 NotifyPropertyChanged("CtiFeatureId");
@@ -53,7 +53,7 @@ namespace ProductInstallator.ViewModel
         #region ctors
         public CtiFeaturesViewModel(InstallationViewModel _instVM) : base(_instVM) 
         {
-            m_InstallationVM.IsNexEnabled = false;
+            m_InstallationVM.IsNextEnabled = false;
         }
 
         #endregion ctors

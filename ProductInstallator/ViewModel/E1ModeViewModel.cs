@@ -38,7 +38,7 @@ namespace ProductInstallator.ViewModel
         public E1ModeViewModel(InstallationViewModel _instVM)
             : base(_instVM) 
         {
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
         }
 
         #endregion ctors

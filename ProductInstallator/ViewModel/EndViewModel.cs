@@ -11,7 +11,7 @@ namespace ProductInstallator.ViewModel
             : base(_vm)
         {
             m_InstallationVM.NextText = Properties.Resources.FinishButton;
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
             m_InstallationVM.NextVisibility = System.Windows.Visibility.Visible;
         }
 

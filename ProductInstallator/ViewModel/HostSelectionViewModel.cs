@@ -146,10 +146,10 @@ namespace ProductInstallator.ViewModel
             if (string.IsNullOrEmpty(Hostnames) == false
                 && (OperatorActRecording == true || ScreenRecording == true))
             {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
             }
             else
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
         }
         #endregion
 

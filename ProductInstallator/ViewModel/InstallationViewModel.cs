@@ -140,13 +140,13 @@ namespace ProductInstallator.ViewModel
             }
         }
 
-        public bool IsNexEnabled
+        public bool IsNextEnabled
         {
             get { return m_isNextEnabled; }
             set
             {
                 m_isNextEnabled = value;
-                NotifyPropertyChanged("IsNexEnabled");
+                NotifyPropertyChanged("IsNextEnabled");
             }
         }
 
@@ -400,16 +400,16 @@ namespace ProductInstallator.ViewModel
             {
                 case WndOrderEnum.First:
                     IsBackEnabled = false;
-                    IsNexEnabled = false;
+                    IsNextEnabled = false;
                     break;
                 case WndOrderEnum.Last:
                     IsBackEnabled = false;
-                    IsNexEnabled = true;
+                    IsNextEnabled = true;
                     break;
                 case WndOrderEnum.Medium:
                 default:
                     IsBackEnabled = true;
-                    IsNexEnabled = false;
+                    IsNextEnabled = false;
                     break;
             }
             switch (ControlsProcessor.Instance.InstallAction)

@@ -109,7 +109,7 @@ namespace ProductInstallator.ViewModel
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaBitness"] = "x86";
                 NotifyPropertyChanged("Bitness");
             }
-            m_InstallationVM.IsNexEnabled = true;   
+            m_InstallationVM.IsNextEnabled = true;   
         }
 
         #endregion ctors

@@ -127,10 +127,10 @@ namespace ProductInstallator.ViewModel
         {
             if (string.IsNullOrEmpty(StoragePath) == false)
             {
-                  m_InstallationVM.IsNexEnabled = true;
+                  m_InstallationVM.IsNextEnabled = true;
             }
             else
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
         }
         #endregion
 

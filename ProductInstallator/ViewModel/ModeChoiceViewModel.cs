@@ -10,7 +10,7 @@ namespace ProductInstallator.ViewModel
         public ModeChoiceViewModel(InstallationViewModel _vm)
             : base(_vm)
         {
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
         }
 
         public string Mode

@@ -54,7 +54,7 @@ namespace ProductInstallator.ViewModel
         private void CheckNextActivity()
         {
             int asr, tts;
-            m_InstallationVM.IsNexEnabled = int.TryParse(AsrEnginesCount, out asr) && asr >= 0 && int.TryParse(TtsEnginesCount, out tts) && tts >= 0;
+            m_InstallationVM.IsNextEnabled = int.TryParse(AsrEnginesCount, out asr) && asr >= 0 && int.TryParse(TtsEnginesCount, out tts) && tts >= 0;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace ProductInstallator.ViewModel
         public MssqlViewModel(InstallationViewModel _vm)
             : base(_vm)
         {
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
         }
 
         public bool EnableNotInstallSqlCheckBox

@@ -35,7 +35,7 @@ namespace ProductInstallator.ViewModel
         private void CheckNextActivity()
         {
             int port;
-            m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(ServerHost) && int.TryParse(ServerPort, out port) && port > 0 && port < 65536;
+            m_InstallationVM.IsNextEnabled = !string.IsNullOrEmpty(ServerHost) && int.TryParse(ServerPort, out port) && port > 0 && port < 65536;
         }
     }
 }

@@ -68,11 +68,11 @@ namespace ProductInstallator.ViewModel
         {
             if (!string.IsNullOrEmpty(ServerHost))
             {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
             }
             else
             {
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
             }
         }
     }

@@ -84,10 +84,10 @@ namespace ProductInstallator.ViewModel
         {
             if (UseNetHasp && !string.IsNullOrEmpty(HaspServer) || !UseNetHasp)
             {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
                 return;
             }
-            m_InstallationVM.IsNexEnabled = false;
+            m_InstallationVM.IsNextEnabled = false;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ProductInstallator.ViewModel
             }
             set
             {
-                m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(value);
+                m_InstallationVM.IsNextEnabled = !string.IsNullOrEmpty(value);
                 BAProcessor.Instance.Bootstrapper.Engine.StringVariables["MbaDataSource"] = value;
                 NotifyPropertyChanged("DataSource");
             }
@@ -26,7 +26,7 @@ namespace ProductInstallator.ViewModel
         public SmdrDataSourceViewModel(InstallationViewModel _instVM)
             : base(_instVM)
         {
-            m_InstallationVM.IsNexEnabled = !string.IsNullOrEmpty(DataSource);
+            m_InstallationVM.IsNextEnabled = !string.IsNullOrEmpty(DataSource);
         }
     }
 }

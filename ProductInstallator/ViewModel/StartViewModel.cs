@@ -365,12 +365,12 @@ namespace ProductInstallator.ViewModel
             get
             {
                 if (m_linkCommand == null)
-                    m_linkCommand = new DelegateCommand(OpenLisence);
+                    m_linkCommand = new DelegateCommand(OpenLicense);
                 return m_linkCommand;
             }
         }
 
-        private void OpenLisence()
+        private void OpenLicense()
         {
             if (!FileDialogManager.OpenRtfFile(BAProcessor.Instance.License))
             {
@@ -398,7 +398,7 @@ namespace ProductInstallator.ViewModel
                 if (!ControlsProcessor.Instance.IsInstalled)
                 {
                     CheckNextActivity();
-                    if (m_InstallationVM.IsNexEnabled)
+                    if (m_InstallationVM.IsNextEnabled)
                     {
                         if (!CheckWord())
                         {
@@ -544,7 +544,7 @@ namespace ProductInstallator.ViewModel
                                 break;
                         }
                         System.Windows.MessageBox.Show(launchConditionMessage, Resources.MessageBox_Error_Title, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
-                        m_InstallationVM.IsNexEnabled = false;
+                        m_InstallationVM.IsNextEnabled = false;
                         return;
                     }
                 }
@@ -552,7 +552,7 @@ namespace ProductInstallator.ViewModel
                 if (!IsSpaceEnough 
                     && (ControlsProcessor.Instance.InstallAction == ControlsProcessor.Action.Install || ControlsProcessor.Instance.InstallAction == ControlsProcessor.Action.Upgrade))
                 {
-                    m_InstallationVM.IsNexEnabled = false;
+                    m_InstallationVM.IsNextEnabled = false;
                     return;
                 }
 
@@ -560,7 +560,7 @@ namespace ProductInstallator.ViewModel
 
                 if (programsAreRunning)
                 {
-                    m_InstallationVM.IsNexEnabled = false;
+                    m_InstallationVM.IsNextEnabled = false;
                     CloseProgramsTextVisibility = System.Windows.Visibility.Visible;
                     return;
                 }
@@ -569,10 +569,10 @@ namespace ProductInstallator.ViewModel
                     CloseProgramsTextVisibility = System.Windows.Visibility.Collapsed;
                 }
 
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
                 return;
             }
-            m_InstallationVM.IsNexEnabled = false;
+            m_InstallationVM.IsNextEnabled = false;
         }
 
         private bool ProgramsAreRunning()

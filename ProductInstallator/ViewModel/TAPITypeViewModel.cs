@@ -54,7 +54,7 @@ namespace ProductInstallator.ViewModel
                         WarningIsVisible = !BAProcessor.Instance.Bootstrapper.Engine.EvaluateCondition(formula);
                     }
                 }
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
                 BAProcessor.Instance.Bootstrapper.Engine.NumericVariables["MbaTAPIType"] = value;
                 NotifyPropertyChanged("TAPIType");
             }
@@ -78,7 +78,7 @@ namespace ProductInstallator.ViewModel
         public TAPITypeViewModel(InstallationViewModel _instVM)
             : base(_instVM)
         {
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
             if (BAProcessor.Instance.Bootstrapper.Engine.NumericVariables.Contains("MbaTAPIType"))
             {
                 TAPIType = BAProcessor.Instance.Bootstrapper.Engine.NumericVariables["MbaTAPIType"];

@@ -155,11 +155,11 @@ namespace ProductInstallator.ViewModel
         {
             if (!string.IsNullOrEmpty(property))
             {
-                m_InstallationVM.IsNexEnabled = true;
+                m_InstallationVM.IsNextEnabled = true;
             }
             else
             {
-                m_InstallationVM.IsNexEnabled = false;
+                m_InstallationVM.IsNextEnabled = false;
             }
         }
     }

@@ -9,7 +9,7 @@ using RALMEFEN.Utils;
 
 namespace ProductInstallator.ViewModel
 {
-    public class IstallProcessViewModel : BaseUCViewModel
+    public class InstallProcessViewModel : BaseUCViewModel
     {
         #region Fields
 
@@ -119,7 +119,7 @@ namespace ProductInstallator.ViewModel
 
         #region Conctructor
 
-        public IstallProcessViewModel(InstallationViewModel _vm)
+        public InstallProcessViewModel(InstallationViewModel _vm)
             : base(_vm)
         {
             m_InstallationVM.DoNext += new InstallationViewModel.DoNextDelegate(m_InstallationVM_DoNext);
@@ -216,7 +216,7 @@ namespace ProductInstallator.ViewModel
 
         void Instance_OnProgressComplete(bool _isOk, Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Result _res, Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ApplyRestart _restart)
         {
-            Log.Instance.Debug("IstallProcessViewModel.Instance_OnProgressComplete(): result = '{0}'.", _res);
+            Log.Instance.Debug("InstallProcessViewModel.Instance_OnProgressComplete(): result = '{0}'.", _res);
             if (_isOk)
                 RegistryWork.SetServiceTimeOut(Settings.Default.ServicePipeTimeOutMs);
 
@@ -268,7 +268,7 @@ namespace ProductInstallator.ViewModel
             Progress = 100;
             Second = string.Empty;
             InstallInfo = string.Format(Resources.InstallCompleted, operation);
-            m_InstallationVM.IsNexEnabled = true;
+            m_InstallationVM.IsNextEnabled = true;
         }
 
         void Instance_OnProgressInfo(string message, string _packageID)

@@ -69,7 +69,7 @@ namespace ProductInstallator.UcWnd
 
 		#region Properties
 
-		public IstallProcessViewModel InstallModel
+		public InstallProcessViewModel InstallModel
 		{
 			get;
 			private set;
@@ -260,7 +260,7 @@ namespace ProductInstallator.UcWnd
 
 		public void SetDataContext(InstallationViewModel _vm)
 		{
-			this.InstallModel = new IstallProcessViewModel(_vm);
+			this.InstallModel = new InstallProcessViewModel(_vm);
 			this.DataContext = this.InstallModel; 
 		}
 
