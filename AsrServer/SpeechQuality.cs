@@ -71,11 +71,11 @@ namespace AsrServer
 
                 if (sample > this.m_Level)
                 {
-                    this.m_Level += (float)(this.m_Alfa * (sample - this.m_Level));
+                    this.m_Level += this.m_Alfa * (sample - this.m_Level);
                 }
                 else
                 {
-                    this.m_Level -= (float)(this.m_Beta * (this.m_Level - sample));
+                    this.m_Level -= this.m_Beta * (this.m_Level - sample);
                 }
             }
 
