@@ -355,7 +355,7 @@ namespace ProductInstallator.ViewModel
             DoNextDelegate doNext = DoNext;
             if (doNext != null && !doNext())
             {
-                ((IMessageLogger)UtilsLog.Instance).Debug("InstallationViewModel.Next(): Cannot open next UC window.");
+                UtilsLog.Instance.Debug("InstallationViewModel.Next(): Cannot open next UC window.");
                 return;
             }
             if (ControlsProcessor.Instance.WndOrderNumber == WndOrderEnum.Last)
@@ -394,7 +394,7 @@ namespace ProductInstallator.ViewModel
         {
             if (_control == null)
             {
-                ((IMessageLogger)UtilsLog.Instance).Debug("UpdateInterface(): _control = null.");
+                UtilsLog.Instance.Debug("UpdateInterface(): _control = null.");
             }
             switch (ControlsProcessor.Instance.WndOrderNumber)
             {

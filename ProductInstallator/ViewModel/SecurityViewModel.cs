@@ -52,12 +52,12 @@ namespace ProductInstallator.ViewModel
             {
                 if (m_useNetHasp)
                 {
-                    ((IMessageLogger)UtilsLog.Instance).Information("SecurityViewModel.m_InstallationVM_DoNext(): NetHasp server = {0}", HaspServer);
+                    UtilsLog.Instance.Information("SecurityViewModel.m_InstallationVM_DoNext(): NetHasp server = {0}", HaspServer);
                     BAProcessor.Instance.AplyNetHasp(HaspServer);
                 }
                 else
                 {
-                    ((IMessageLogger)UtilsLog.Instance).Information("SecurityViewModel.m_InstallationVM_DoNext(): Use NetHasp = {0}", m_useNetHasp);
+                    UtilsLog.Instance.Information("SecurityViewModel.m_InstallationVM_DoNext(): Use NetHasp = {0}", m_useNetHasp);
                 }
                 Unsubscribe();
                 return true;

@@ -50,11 +50,11 @@ namespace ProductInstallator.Wnds
 
 			if (CreateUserAdmin.ValidateMsSQLPasswordSA(PasswordConfirmationBox.Password))
 			{
-				((IMessageLogger)Log.Instance).Debug("SA password is good!");
+				Log.Instance.Debug("SA password is good!");
 			}
 			else
 			{
-				((IMessageLogger)Log.Instance).Debug("CreateUser password not req");
+				Log.Instance.Debug("CreateUser password not req");
 				MessageBox.Show(Properties.Resources.MssqlPasswordValidation, "", MessageBoxButton.OK, MessageBoxImage.Error);
 				return;
 

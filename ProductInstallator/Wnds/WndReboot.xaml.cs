@@ -33,14 +33,14 @@ namespace ProductInstallator.Wnds
 
         private void ResetNow(object sender, RoutedEventArgs e)
 		{
-			((IMessageLogger)Log.Instance).Debug("WindowClosing Helpers.RebootMachine.Restart()");
+			Log.Instance.Debug("WindowClosing Helpers.RebootMachine.Restart()");
 			RebootMachine.Restart();
 			this.Close();
 		}
 
 		private void ResetLater(object sender, RoutedEventArgs e)
 		{
-			((IMessageLogger)Log.Instance).Debug("User don't want to reset");
+			Log.Instance.Debug("User don't want to reset");
 			this.Close();
 		}
 	}
